@@ -694,8 +694,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
             CommandParameter Clusparam = new CommandParameter("Name", name);
             if (clusterName.Length != 0)
             {
-                CommandParameter param2 = new CommandParameter("Cluster", clusterName);
-                cmd1.Parameters.Add(param2);
+                CommandParameter clusterParam = new CommandParameter("Cluster", clusterName);
+                cmd1.Parameters.Add(clusterParam);
             }
 
             cmd1.Parameters.Add(Clusparam);

@@ -4,11 +4,9 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Linq;
 using System.IO;
-using RENRILIO.FENDABEX.WMI.Common;
 using RENRILIO.FENDABEX.WMI.MSCluster;
 using RENRILIO.FENDABEX.WMI.HyperV;
 using RENRILIO.FENDABEX.Common;
-using RENRILIO.FENDABEX.Common.Logging;
 
 namespace RENRILIO.FENDABEX.WMI.Virtualization {
     /// <summary>
@@ -878,7 +876,7 @@ namespace RENRILIO.FENDABEX.WMI.Virtualization {
         /// </summary>
         public bool AddVmPropToVmList(ref List<HypervVm> targetVmList)
         {
-            LogWriter log = Logging.LogCreate();
+            Logging log = Logging.LogCreate();
 
             log.Debug(String.Format("===> AddVmPropToVmList"));
             bool foundVm = false;

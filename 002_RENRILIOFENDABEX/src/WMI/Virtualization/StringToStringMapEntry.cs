@@ -1,10 +1,8 @@
 using System.Xml;
 using System.Xml.Serialization;
-using RENRILIO.FENDABEX.WMI.Common;
 using RENRILIO.FENDABEX.WMI.MSCluster;
 using RENRILIO.FENDABEX.WMI.HyperV;
 using RENRILIO.FENDABEX.Common;
-using RENRILIO.FENDABEX.Common.Logging;
 
 namespace RENRILIO.FENDABEX.WMI.Virtualization {
     /// <summary>
