@@ -1,17 +1,19 @@
 // Stand-in for System.Management (WMI) on Linux: the scopes, queries, searchers, objects, classes
-// and paths the library and the wizard call. The objects carry their properties; the queries and
-// methods are answered by the stand-in machines' state (see README.md, "Stand-ins").
+// and paths the library and the wizard call. The objects carry their properties; connecting,
+// queries, associations, Put and methods are answered from the stand-in machines' state by
+// WmiProvider (see README.md, "Stand-ins").
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
+using WindowsStandIn;
 
 namespace System.Management
 {
-    public enum ImpersonationLevel { Default, Anonymous, Identify, Impersonate, Delegate }
-
     public enum AuthenticationLevel { Default, None, Connect, Call, Packet, PacketIntegrity, PacketPrivacy, Unchanged }
 
-    public enum ManagementStatus { NoError = 0, Failed = -2147217407, NotFound = -2147217406, InvalidQuery = -2147217385, InvalidNamespace = -2147217394, InvalidClass = -2147217392, InvalidMethod = -2147217363 }
+    public enum ManagementStatus { NoError = 0, Failed = -2147217407, NotFound = -2147217406, InvalidQuery = -2147217385, InvalidNamespace = -2147217394, InvalidClass = -2147217392, InvalidMethod = -2147217363, NotSupported = -2147217396 }
 
     public class ManagementException : SystemException
     {
@@ -25,13 +27,9 @@ namespace System.Management
 
     public class ConnectionOptions
     {
-        public ImpersonationLevel Impersonation { get; set; }
         public AuthenticationLevel Authentication { get; set; }
-        public bool EnablePrivileges { get; set; }
         public string Username { get; set; }
         public string Password { get; set; }
-        public string Authority { get; set; }
-        public TimeSpan Timeout { get; set; }
     }
 
     public class ObjectGetOptions
@@ -43,8 +41,6 @@ namespace System.Management
 
     public class ObjectQuery
     {
-        public ObjectQuery() { }
-
         public ObjectQuery(string query)
         {
             QueryString = query;
@@ -60,8 +56,6 @@ namespace System.Management
 
     public class ManagementPath
     {
-        public ManagementPath() { }
-
         public ManagementPath(string path)
         {
             Path = path;
@@ -91,8 +85,33 @@ namespace System.Management
         public ConnectionOptions Options { get; set; }
         public bool IsConnected { get; private set; }
 
+        /// <summary>
+        /// The machine that answers (its name in the state) and the namespace, once connected.
+        /// </summary>
+        internal string Server { get; private set; }
+        internal string Namespace { get; private set; }
+
+        /// <summary>
+        /// Connects to root\cimv2 or root\mscluster of the machine the path names (\\host\root\x,
+        /// or root\x for this machine; \\\root\x names none). A host the state does not hold
+        /// fails as an unreachable computer does; root\mscluster exists only on the cluster's nodes.
+        /// </summary>
         public void Connect()
         {
+            Match path = Regex.Match(Path.Path, @"^(?:\\\\([^\\]+)\\)?(.+)$");
+            var machine = StandInState.FindMachine(path.Groups[1].Value);
+            if (machine == null)
+            {
+                throw new COMException("The RPC server is unavailable. (Exception from HRESULT: 0x800706BA)", unchecked((int)0x800706BA));
+            }
+            string server = machine.Attr("name");
+            string space = path.Groups[2].Value.ToLowerInvariant();
+            if (!(space == @"root\cimv2" || (space == @"root\mscluster" && WmiProvider.IsClusterNode(server))))
+            {
+                throw new ManagementException(ManagementStatus.InvalidNamespace, "Invalid namespace ");
+            }
+            Server = server;
+            Namespace = space;
             IsConnected = true;
         }
     }
@@ -107,7 +126,6 @@ namespace System.Management
 
         public string Name { get; }
         public object Value { get; set; }
-        public bool IsArray { get { return Value is Array; } }
     }
 
     public class PropertyDataCollection : IEnumerable
@@ -121,7 +139,7 @@ namespace System.Management
                 PropertyData data;
                 if (!items.TryGetValue(propertyName, out data))
                 {
-                    throw new ManagementException(ManagementStatus.NotFound, "Not found");
+                    throw new ManagementException(ManagementStatus.NotFound, "Not found ");
                 }
                 return data;
             }
@@ -170,10 +188,6 @@ namespace System.Management
 
     public class ManagementObject : ManagementBaseObject
     {
-        public ManagementObject() { }
-
-        public ManagementObject(string path) : this(new ManagementScope(), new ManagementPath(path), null) { }
-
         public ManagementObject(ManagementScope scope, ManagementPath path, ObjectGetOptions options)
         {
             Scope = scope;
@@ -183,21 +197,46 @@ namespace System.Management
         public ManagementScope Scope { get; set; }
         public ManagementPath Path { get; set; }
 
-        public void Get() { throw new NotImplementedException(); }
+        /// <summary>
+        /// The WMI class and key value of an object the stand-in built from its state.
+        /// </summary>
+        internal string ClassName { get; set; }
+        internal string Key { get; set; }
 
-        public ManagementPath Put() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Writes the changed object back to the state (a cluster resource's PrivateProperties).
+        /// </summary>
+        public ManagementPath Put()
+        {
+            WmiProvider.Put(this);
+            return Path;
+        }
 
-        public void Delete() { throw new NotImplementedException(); }
+        public ManagementBaseObject GetMethodParameters(string methodName)
+        {
+            return WmiProvider.MethodParameters(this, methodName);
+        }
 
-        public ManagementBaseObject GetMethodParameters(string methodName) { throw new NotImplementedException(); }
+        public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, object options)
+        {
+            return WmiProvider.Invoke(this, methodName, inParameters);
+        }
 
-        public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, object options) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The objects associated with this one that are of relatedClass.
+        /// </summary>
+        public ManagementObjectCollection GetRelated(string relatedClass)
+        {
+            return WmiProvider.Associators(Scope, Path.Path, relatedClass, null);
+        }
 
-        public object InvokeMethod(string methodName, object[] args) { throw new NotImplementedException(); }
-
-        public ManagementObjectCollection GetRelated(string relatedClass) { throw new NotImplementedException(); }
-
-        public ManagementObjectCollection GetRelationships(string relationshipClass) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The association objects of relationshipClass that hold this one.
+        /// </summary>
+        public ManagementObjectCollection GetRelationships(string relationshipClass)
+        {
+            return WmiProvider.Relationships(Scope, Path.Path, relationshipClass);
+        }
 
         public override string ToString()
         {
@@ -207,15 +246,12 @@ namespace System.Management
 
     public class ManagementClass : ManagementObject
     {
-        public ManagementClass() { }
-
-        public ManagementClass(string path) : base(path) { }
-
         public ManagementClass(ManagementScope scope, ManagementPath path, ObjectGetOptions options) : base(scope, path, options) { }
 
-        public ManagementObjectCollection GetInstances() { throw new NotImplementedException(); }
-
-        public ManagementObject CreateInstance() { throw new NotImplementedException(); }
+        public ManagementObjectCollection GetInstances()
+        {
+            return WmiProvider.Query(Scope, "SELECT * FROM " + Path.Path);
+        }
     }
 
     public class ManagementObjectCollection : IEnumerable, IDisposable
@@ -271,8 +307,6 @@ namespace System.Management
 
     public class ManagementObjectSearcher : IDisposable
     {
-        public ManagementObjectSearcher() { }
-
         public ManagementObjectSearcher(string queryString) : this(new ManagementScope(), new ObjectQuery(queryString)) { }
 
         public ManagementObjectSearcher(string scope, string queryString) : this(new ManagementScope(scope), new ObjectQuery(queryString)) { }
@@ -286,7 +320,14 @@ namespace System.Management
         public ManagementScope Scope { get; set; }
         public ObjectQuery Query { get; set; }
 
-        public ManagementObjectCollection Get() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Runs the WQL query (SELECT or ASSOCIATORS OF) on the scope's machine, connecting first
+        /// when the scope is not connected yet.
+        /// </summary>
+        public ManagementObjectCollection Get()
+        {
+            return WmiProvider.Query(Scope, Query.QueryString);
+        }
 
         public void Dispose() { }
     }

@@ -1,7 +1,12 @@
 // Stand-in for System.ServiceProcess.ServiceController on Linux: the services of the stand-in
-// machines, from the same state as WMI's Win32_Service (see README.md, "Stand-ins").
+// machines, from the same state as WMI's Win32_Service (see README.md, "Stand-ins"). Starting and
+// stopping change the state at once; starting the agent's service runs the agent stand-in.
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Xml.Linq;
+using Microsoft.Win32.SafeHandles;
+using WindowsStandIn;
 
 namespace System.ServiceProcess
 {
@@ -26,30 +31,70 @@ namespace System.ServiceProcess
         }
 
         public string ServiceName { get; set; }
-        public string DisplayName { get { throw new NotImplementedException(); } }
         public string MachineName { get; set; }
-        public ServiceControllerStatus Status { get { throw new NotImplementedException(); } }
-        public ServiceType ServiceType { get { throw new NotImplementedException(); } }
-        public SafeHandle ServiceHandle { get { throw new NotImplementedException(); } }
 
-        public static ServiceController[] GetServices() { throw new NotImplementedException(); }
+        public ServiceControllerStatus Status
+        {
+            get { return (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), Service().Attr("state"), true); }
+        }
 
-        public static ServiceController[] GetServices(string machineName) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The service's handle; a service the machine does not have throws, as the SCM's open
+        /// fails.
+        /// </summary>
+        public SafeHandle ServiceHandle
+        {
+            get
+            {
+                Service();
+                return new SafeWaitHandle(new IntPtr(1), false);
+            }
+        }
 
-        public void Start() { throw new NotImplementedException(); }
+        /// <summary>
+        /// The services of a machine; a machine the state does not hold throws.
+        /// </summary>
+        public static ServiceController[] GetServices(string machineName)
+        {
+            return StandInState.Machine(machineName).Elements("service").Select(s => new ServiceController(s.Attr("name"), machineName)).ToArray();
+        }
 
-        public void Start(string[] args) { throw new NotImplementedException(); }
+        public void Start()
+        {
+            StandInState.StartService(StandInState.Machine(MachineName), Service(), string.Empty);
+        }
 
-        public void Stop() { throw new NotImplementedException(); }
+        public void Stop()
+        {
+            StandInState.StopService(StandInState.Machine(MachineName), Service());
+        }
 
         public void Refresh() { }
 
-        public void WaitForStatus(ServiceControllerStatus desiredStatus) { throw new NotImplementedException(); }
-
-        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The stand-in's services change state at once, so a status not reached now is not
+        /// reached within the timeout either.
+        /// </summary>
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
+        {
+            if (Status != desiredStatus)
+            {
+                throw new TimeoutException("Time out has expired and the operation has not been completed.");
+            }
+        }
 
         public void Close() { }
 
         public void Dispose() { }
+
+        private XElement Service()
+        {
+            XElement service = StandInState.Service(StandInState.Machine(MachineName), ServiceName);
+            if (service == null)
+            {
+                throw new InvalidOperationException(string.Format("Service {0} was not found on computer '{1}'.", ServiceName, MachineName));
+            }
+            return service;
+        }
     }
 }
