@@ -13,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace WindowsStandIn
@@ -70,7 +71,10 @@ namespace WindowsStandIn
             lock (sync)
             {
                 string temporary = loadedPath + ".new";
-                document.Save(temporary);
+                using (XmlWriter writer = XmlWriter.Create(temporary, new XmlWriterSettings { Indent = true, Encoding = new UTF8Encoding(false) }))
+                {
+                    document.Save(writer);
+                }
                 File.Replace(temporary, loadedPath, null);
                 FileInfo file = new FileInfo(loadedPath);
                 loadedTime = file.LastWriteTimeUtc;
