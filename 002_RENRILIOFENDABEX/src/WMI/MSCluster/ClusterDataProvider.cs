@@ -685,7 +685,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                                           : mo["Name"].ToString();
 
                     // Following properties were introduced with Win2008
-                    if (OS.Version.Major >= 6 && OS.Version.Minor >= 1)
+                    if (OS.Version >= new Version(6, 1))
                     {
                         // Maps to eCluSvcResGrpType_FileServer enum
                         fileServer.Type = (null == mo["GroupType"])
@@ -693,7 +693,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                                               : mo["GroupType"].ToString();
 
                         // Following properties were introduced with Win2008R2
-                        if (OS.Version.Major >= 6 && OS.Version.Minor >= 2)
+                        if (OS.Version >= new Version(6, 2))
                         {
                             fileServer.OwnerNode = (null == mo["OwnerNode"])
                                                        ? ClusterConstants.NotAvailableStringConst
@@ -2395,7 +2395,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                                                          : (string)queryObj["Status"];
 
                         // OS dependecy checking because of changes in wmi attributes
-                        if (OS.Version.Major >= 6 && OS.Version.Minor >= 1)
+                        if (OS.Version >= new Version(6, 1))
                         {
                             clusterGroupService.DefaultOwner = (null == queryObj["DefaultOwner"])
                                                                    ? 0
@@ -2416,7 +2416,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                             clusterGroupService.IsInstalled = tmpResourceNames.Contains(ClusterConstants.clusterServiceResourcePrefix) || tmpResourceNames.Contains(ClusterConstants.oldClusterServiceResourcePrefix);
                             Logging.LogCreate().Debug(String.Format("Is installed in {0}, was set to {1}", MethodBase.GetCurrentMethod().Name, clusterGroupService.IsInstalled.ToString()));
 
-                            if (OS.Version.Major >= 6 && OS.Version.Minor >= 2)
+                            if (OS.Version >= new Version(6, 2))
                             {
                                 clusterGroupService.Id = (null == queryObj["Id"])
                                                              ? ClusterConstants.NotAvailableStringConst
@@ -3114,7 +3114,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                                           : mo["Name"].ToString();
 
                     // Following properties were introduced with Win2008
-                    if (OS.Version.Major >= 6 && OS.Version.Minor >= 1)
+                    if (OS.Version >= new Version(6, 1))
                     {
                         // Maps to eCluSvcResGrpType_FileServer enum
                         fileServer.Type = (null == mo["GroupType"])
@@ -3122,7 +3122,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                                               : mo["GroupType"].ToString();
 
                         // Following properties were introduced with Win2008R2
-                        if (OS.Version.Major >= 6 && OS.Version.Minor >= 2)
+                        if (OS.Version >= new Version(6, 2))
                         {
                             fileServer.OwnerNode = (null == mo["OwnerNode"])
                                                        ? ClusterConstants.NotAvailableStringConst
