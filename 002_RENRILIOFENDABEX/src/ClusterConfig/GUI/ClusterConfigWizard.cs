@@ -91,7 +91,8 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
          ServerCoreOnly = 0,
          ServerCoreAndGuiMgmt = 1,
          ServerCoreAndGuiShell = 2,
-         FullServer = 3
+         FullServer = 3,
+         NotApplicable = 4
       }
 
       /// <summary>
@@ -1523,7 +1524,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
          // selected network with NotInstalled text. During Install, the values being configured
          // are shown before any node has them.
          bool notInstalled = false;
-         if ((nodesInstalled == ClusterConfigWizardData.NodesInstalled.None && wizData.ClusterConfigOption != ClusterConfigOptions.Install) || clusterData.IsClusterEnvDirty)
+         if ((nodesInstalled == ClusterConfigWizardData.NodesInstalled.NoNodesInstalled && wizData.ClusterConfigOption != ClusterConfigOptions.Install) || clusterData.IsClusterEnvDirty)
          {
             notInstalled = true;
          }
@@ -1640,7 +1641,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
          // Auto-registration is shown only when some node has the client or an install is being
          // configured.
-         if (nodesInstalled != ClusterConfigWizardData.NodesInstalled.None || wizData.ClusterConfigOption == ClusterConfigOptions.Install)
+         if (nodesInstalled != ClusterConfigWizardData.NodesInstalled.NoNodesInstalled || wizData.ClusterConfigOption == ClusterConfigOptions.Install)
          {
             string autoRegisterText = string.Format(Properties.Resources.Auto_Register_Client_Is, ApplicationConfig.AppShortName, wizData.CurrentPlugIn.ClusterTerminology, ApplicationConfig.AppShortName);
             switch (wizData.CurrentPlugInType)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using RENRILIO.FENDABEX.ClusterConfig.GUI;
+using WizardPages = RENRILIO.FENDABEX.ClusterConfig.GUI;
 
 
 namespace RENRILIO.FENDABEX.ClusterConfig.GUI

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ClusterConfigWizard = RENRILIO.FENDABEX.ClusterConfig.GUI.ClusterConfigWizard;
 using RENRILIO.FENDABEX.ClusterConfig;
-using RENRILIO.FENDABEX.ClusterConfig.GUI.Main;
 using RENRILIO.FENDABEX.ClusterConfig.GUI.Properties;
 
 namespace RENRILIO.FENDABEX.ClusterConfig.GUI

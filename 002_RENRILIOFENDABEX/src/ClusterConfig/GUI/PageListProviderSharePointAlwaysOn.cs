@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RENRILIO.FENDABEX.ClusterConfig.GUI;
+using WizardPages = RENRILIO.FENDABEX.ClusterConfig.GUI;
 using RENRILIO.FENDABEX.ClusterConfig.GUI.Properties;
 
 namespace RENRILIO.FENDABEX.ClusterConfig.GUI

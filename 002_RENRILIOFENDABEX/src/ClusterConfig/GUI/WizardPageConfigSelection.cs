@@ -3,9 +3,6 @@ using System.Windows.Forms;
 using System.Text;
 using System.Management.Automation;
 using RENRILIO.FENDABEX.Common;
-using RENRILIO.Data.Backup.Classic;
-using RENRILIO.FENDABEX.Common.ClassicApis;
-using RENRILIO.FENDABEX.Common.InteropProxy;
 
 namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 {

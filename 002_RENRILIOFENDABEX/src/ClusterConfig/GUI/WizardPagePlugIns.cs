@@ -4,7 +4,6 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Drawing;
-using RENRILIO.FENDABEX.ClusterConfig.LIB;
 
 #endregion
 

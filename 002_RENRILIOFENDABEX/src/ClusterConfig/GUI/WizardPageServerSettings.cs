@@ -11,11 +11,6 @@ using RENRILIO.FENDABEX.ClusterConfig.GUI.Properties;
 
 using RENRILIO.FENDABEX.Common;
 using RENRILIO.FENDABEX.WMI.MSCluster;
-using RENRILIO.FENDABEX.WMI.MSCluster.Failover;
-using RENRILIO.FENDABEX.WMI.MSCluster.HyperV;
-using RENRILIO.FENDABEX.WMI.MSCluster.SharePointAlwaysOn;
-using RENRILIO.FENDABEX.WMI.MSCluster.SQLAlwaysOn;
-using RENRILIO.FENDABEX.ClusterConfig.CLI;
 
 using Microsoft.Win32;
 

@@ -7,7 +7,6 @@ using System.Reflection;
 
 using RENRILIO.FENDABEX.ClusterConfig.GUI.Properties;
 using RENRILIO.FENDABEX.WMI.MSCluster;
-using RENRILIO.FENDABEX.WMI.Win32;
 
 
 namespace RENRILIO.FENDABEX.ClusterConfig.GUI
@@ -356,7 +355,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
                     // On NT 5.2 and earlier every service is listed, regardless of plug-in type or
                     // whether an agent is already installed.
-                    if (ClusterConfigWizard.OSVersion <= WizardData.OSVersions.Nt52)
+                    if (ClusterConfigWizard.OSVersion <= ClusterConfigWizard.OSVersionType.Win2003SP2)
                     {
                         // On XP/2003 there's no MSCluster WMI class so all volumes are treated as file server resources
                         // so just enumerate them all.

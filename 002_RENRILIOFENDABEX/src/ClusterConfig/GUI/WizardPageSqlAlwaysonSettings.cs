@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using RENRILIO.Garladex.WizardPaths.ClusterConfig.GUI;
 using RENRILIO.FENDABEX.ClusterConfig.GUI.Properties;
 using RENRILIO.FENDABEX.Common;
 using RENRILIO.FENDABEX.WMI.MSCluster;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 
-using RENRILIO.FENDABEX.WMI.Cluster;
 using RENRILIO.FENDABEX.Common;
 using RENRILIO.FENDABEX.WMI.CIMv2;
 using System.ServiceProcess;
@@ -395,7 +394,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             {
                 // CompletionStatus is always set to match the result, including on early returns
                 // from inside the try.
-                WizardData.CompletionStatus = returnVal ? ClusterConfigWizard.CompletionStatus.Success : ClusterConfigWizard.CompletionStatus.Failed;
+                WizardData.CompletionStatus = returnVal ? ClusterConfigWizard.CompletionStatus.Success : ClusterConfigWizard.CompletionStatus.Failure;
                 UpdateStatus(returnVal, status);
             }
 
@@ -534,7 +533,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             }
             finally
             {
-                WizardData.CompletionStatus = returnVal ? ClusterConfigWizard.CompletionStatus.Success : ClusterConfigWizard.CompletionStatus.Failed;
+                WizardData.CompletionStatus = returnVal ? ClusterConfigWizard.CompletionStatus.Success : ClusterConfigWizard.CompletionStatus.Failure;
                 UpdateStatusAndList(returnVal, status);
             }
 

@@ -4,7 +4,6 @@ using System.Text;
 using System.Collections.Generic;
 using System.Threading;
 using RENRILIO.FENDABEX.Common;
-using RENRILIO.FENDABEX.Common.MessageHandler;
 using RENRILIO.FENDABEX.WMI.MSCluster;
 using RENRILIO.FENDABEX.WMI.CIMv2;
 using System.ComponentModel;
@@ -463,7 +462,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 // The finally block sets the final wizard state and shows the last message. On
                 // failure, that message is the text built in the catch.
                 WizardData.CompletionStatus = (rc == true) ? ClusterConfigWizard.CompletionStatus.Success :
-                                                         ClusterConfigWizard.CompletionStatus.NotSuccessful;
+                                                         ClusterConfigWizard.CompletionStatus.Failure;
                 UpdateStatus(rc, statusText);
                 if (rc == true)
                     Program.Logger.Info(statusText);
@@ -766,7 +765,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             finally
             {
                 WizardData.CompletionStatus = (rc == true) ? ClusterConfigWizard.CompletionStatus.Success :
-                                                         ClusterConfigWizard.CompletionStatus.NotSuccessful;
+                                                         ClusterConfigWizard.CompletionStatus.Failure;
                 UpdateStatus(rc, statusText);
                 if (rc == true)
                     Program.Logger.Info(statusText);
@@ -1034,7 +1033,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             finally
             {
                 WizardData.CompletionStatus = (rc == true) ? ClusterConfigWizard.CompletionStatus.Success :
-                                                              ClusterConfigWizard.CompletionStatus.NotSuccessful;
+                                                              ClusterConfigWizard.CompletionStatus.Failure;
                 UpdateStatus(rc, statusText);
                 if (rc == true)
                     Program.Logger.Info(statusText);

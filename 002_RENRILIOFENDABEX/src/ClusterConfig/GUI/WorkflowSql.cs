@@ -174,8 +174,8 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 Program.Logger.Error(installExceptionMessage);
             }
 
-            WizardData.CompletionStatus = (retVal) ? ClusterConfigWizard.CompletionStatus.Succeeded :
-                                                 ClusterConfigWizard.CompletionStatus.Failed;
+            WizardData.CompletionStatus = (retVal) ? ClusterConfigWizard.CompletionStatus.Success :
+                                                 ClusterConfigWizard.CompletionStatus.Failure;
 
             // The installed flag is set only on success, keyed by ClusterGroupName rather than by
             // the listener name used above.
