@@ -185,6 +185,7 @@ namespace RENRILIO.FENDABEX.Common
             return dateStr;
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static Logging LogCreate()
         {
             if (logInst == null)
@@ -201,7 +202,7 @@ namespace RENRILIO.FENDABEX.Common
                         Directory.CreateDirectory(basedir);
                     }
 
-                    string exeName = Assembly.GetExecutingAssembly().GetName().ToString();  //Name of the assembly
+                    string exeName = Assembly.GetCallingAssembly().GetName().ToString();  //Name of the assembly that opens the log first
                     // The full assembly name looks like "Name, Version=..., Culture=..."; only the
                     // part before the first comma is kept. It is used as the file base name and as
                     // the tag on each line.
