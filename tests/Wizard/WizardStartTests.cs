@@ -26,6 +26,12 @@ namespace RENRILIO.Tests.Wizard
         {
             File.Delete(cmdFile);
             WizardCollection.ResetSwitches();
+            Logging.CloseLog();
+            // Main's error handlers show a message box; they must not outlive the test.
+            Application.ThreadException -= (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler),
+                typeof(Program).GetMethod("Application_ThreadException", BindingFlags.NonPublic | BindingFlags.Static));
+            AppDomain.CurrentDomain.UnhandledException -= (UnhandledExceptionEventHandler)Delegate.CreateDelegate(typeof(UnhandledExceptionEventHandler),
+                typeof(Program).GetMethod("CurrentDomain_UnhandledException", BindingFlags.NonPublic | BindingFlags.Static));
         }
 
         [Fact]
