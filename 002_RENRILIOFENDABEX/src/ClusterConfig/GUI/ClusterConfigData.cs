@@ -1556,11 +1556,11 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         }
 
         /// <summary>
-        /// This requires a provider to have been created, which only happens outside test mode.
+        /// In test mode there is no provider: the sample cluster has an administrative access point.
         /// </summary>
         internal bool IsIpless()
         {
-            return wmiClusterDataProvider.IsIPLessDag();
+            return (false == ClusterConfigWizard.USE_TEST_DATA) && wmiClusterDataProvider.IsIPLessDag();
         }
 
         /// <summary>

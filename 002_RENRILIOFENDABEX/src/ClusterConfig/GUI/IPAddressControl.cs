@@ -29,6 +29,8 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
         public IPAddressControl()
         {
+            // No layout until all four fields and their dots exist.
+            this.SuspendLayout();
             for (int i = 0; i < FieldCount; i++)
             {
                 TextBox field = new TextBox();
@@ -52,6 +54,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                     this.Controls.Add(dot);
                 }
             }
+            this.ResumeLayout(false);
 
             this.BackColor = SystemColors.Window;
             this.BorderStyle = BorderStyle.Fixed3D;
