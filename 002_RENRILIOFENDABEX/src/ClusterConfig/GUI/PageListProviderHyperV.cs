@@ -368,6 +368,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 new Page() { PageType = typeof(WizardPageProgress), StepText = Properties.Resources.Wizard_Step_Text_Progress },
                 new Page() { PageType = typeof(WizardPageResult), StepText = Properties.Resources.Wizard_Step_Text_Results, IsLastPage = true }
             };
+
+            // The base constructor chose the first list before the lists above existed.
+            SetInitialPageList();
         }
         #endregion
 
