@@ -33,9 +33,11 @@ for f in av_cluster_config_support.dll windows.pin winclusterfs.pin hypervvss.pi
     touch "$AVS/bin/$f"
 done
 
-# The wizard's own var folder beside out/bin, with its (empty) cmd file.
+# The wizard's own var folder beside out/bin, with its (empty) cmd file. Installed, the wizard's
+# bin\..\var is the install var folder, where its result page looks for the wizard's log.
 mkdir -p "$ROOT/out/var"
 touch "$ROOT/out/var/av_cluster_config_wizard.cmd"
+ln -sfn "$ROOT/out/var/av_cluster_config_wizard.log" "$AVS/var/av_cluster_config_wizard.log"
 
 export MONO_IOMAP=all
 export PATH="$ROOT/stubs/bin:$PATH"
