@@ -1,10 +1,12 @@
 // Stand-in for Windows PowerShell 5 (System.Management.Automation and .Runspaces) on Linux: the
-// runspace, pipeline and command types the library calls. The FailoverClusters and Hyper-V
-// commands are run on the stand-in machines' state (see README.md, "Stand-ins").
+// runspace, pipeline and command types the library calls. A pipeline's commands, or the script
+// given to AddScript, are run by WindowsStandIn.CommandRunner: the FailoverClusters and Hyper-V
+// commands the code issues, on the stand-in machines' state (see README.md, "Stand-ins").
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using WindowsStandIn;
 
 namespace System.Management.Automation
 {
@@ -53,9 +55,36 @@ namespace System.Management.Automation
         public PSMemberInfoCollection<PSPropertyInfo> Properties { get { return properties; } }
         public PSMemberInfoCollection<PSPropertyInfo> Members { get { return properties; } }
 
+        /// <summary>
+        /// Adds a property, as the command that returns the object sets it.
+        /// </summary>
+        internal PSObject Add(string name, object value)
+        {
+            properties.items.Add(new PSPropertyInfo(name, value));
+            return this;
+        }
+
         public override string ToString()
         {
             return BaseObject == null ? string.Empty : BaseObject.ToString();
+        }
+    }
+
+    /// <summary>
+    /// An error a command wrote to the pipeline's error stream; it reads as its message.
+    /// </summary>
+    public class ErrorRecord
+    {
+        private readonly string message;
+
+        internal ErrorRecord(string message)
+        {
+            this.message = message;
+        }
+
+        public override string ToString()
+        {
+            return message;
         }
     }
 }
@@ -85,23 +114,34 @@ namespace System.Management.Automation.Runspaces
 
     public class Runspace : IDisposable
     {
-        public void Open() { }
+        internal string State = "BeforeOpen";
 
-        public void Close() { }
+        public void Open()
+        {
+            State = "Opened";
+        }
+
+        public void Close()
+        {
+            State = "Closed";
+        }
 
         public Pipeline CreatePipeline()
         {
-            return new Pipeline();
+            return new Pipeline { runspace = this };
         }
 
         public Pipeline CreatePipeline(string command, bool addToHistory)
         {
-            Pipeline pipeline = new Pipeline();
+            Pipeline pipeline = CreatePipeline();
             pipeline.Commands.AddScript(command);
             return pipeline;
         }
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            Close();
+        }
     }
 
     public class CommandParameter
@@ -171,13 +211,51 @@ namespace System.Management.Automation.Runspaces
         public abstract Collection<T> ReadToEnd();
     }
 
+    /// <summary>
+    /// The error stream of a pipeline after it ran: reading it to the end empties it.
+    /// </summary>
+    internal sealed class ErrorReader : PipelineReader<object>
+    {
+        internal readonly List<object> items = new List<object>();
+
+        public override int Count { get { return items.Count; } }
+
+        public override Collection<object> ReadToEnd()
+        {
+            Collection<object> read = new Collection<object>(new List<object>(items));
+            items.Clear();
+            return read;
+        }
+    }
+
     public class Pipeline : IDisposable
     {
+        internal Runspace runspace;
+        private readonly ErrorReader error = new ErrorReader();
+        private bool invoked;
+
         public CommandCollection Commands { get; } = new CommandCollection();
 
-        public PipelineReader<object> Error { get { throw new NotImplementedException(); } }
+        public PipelineReader<object> Error { get { return error; } }
 
-        public Collection<PSObject> Invoke() { throw new NotImplementedException(); }
+        /// <summary>
+        /// Runs the commands once, in the open runspace: the output comes back, the errors that
+        /// do not stop a command go to Error, and the others (an unknown command or parameter in
+        /// a command, a script that does not parse) are thrown.
+        /// </summary>
+        public Collection<PSObject> Invoke()
+        {
+            if (runspace.State != "Opened")
+            {
+                throw new InvalidOperationException(string.Format("Cannot perform operation because the runspace is not in the 'Opened' state. Current state of runspace is '{0}'.", runspace.State));
+            }
+            if (invoked)
+            {
+                throw new InvalidOperationException("The pipeline has already been invoked. A pipeline can be invoked only once.");
+            }
+            invoked = true;
+            return new Collection<PSObject>(CommandRunner.Run(Commands, error.items));
+        }
 
         public void Dispose() { }
     }

@@ -484,13 +484,13 @@ namespace WindowsStandIn
             return key.Replace(@"\", @"\\").Replace("\"", "\\\"");
         }
 
-        private static string Part(string prefix, int index)
+        internal static string Part(string prefix, int index)
         {
             string[] parts = prefix.Split('/');
             return index < parts.Length ? parts[index] : string.Empty;
         }
 
-        private static string Mask(string prefixLength)
+        internal static string Mask(string prefixLength)
         {
             if (prefixLength.Length == 0)
             {
