@@ -149,6 +149,7 @@ namespace WindowsStandIn
         static CommandRunner()
         {
             DefineClusterCommands();
+            DefineHyperVCommands();
         }
 
         private static void Define(string names, string parameters, Body run)
