@@ -4,7 +4,8 @@
 // or address) and --mcsport, in the domain --dpndomain, writes the outcome as timestamped lines to
 // its log (--logfile, else <--vardir>\avagent.log; read by ClusterConfigWizard.ParseLogfileForText),
 // failures with the MCS# codes of ClusterConstants, and <vardir>\cid.bin on success. The
-// registration is a <client> of the state's <backupServer>; removing it deregisters the client.
+// registration is a <client> of the state's <backupServer>; removing it deregisters the client,
+// which the agent does when started with --backup-cancel=all (it sends 'backup-cancel all').
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -55,6 +56,10 @@ namespace WindowsStandIn
                 return Fail(logFile, "MCS#114", string.Format("Cannot connect to the backup server '{0}' on port {1}", address, port));
             }
             string serverName = server.Attr("name");
+            if (Flag(flags, "backup-cancel") == "all")
+            {
+                return Cancel(logFile, server, client);
+            }
             string domain = "/" + (Flag(flags, "dpndomain") ?? string.Empty).Trim('/');
             if (!server.Elements("domain").Any(d => StandInState.Same(d.Attr("name"), domain)))
             {
@@ -86,6 +91,24 @@ namespace WindowsStandIn
             }
             Log(logFile, "Info", string.Format("Registration succeeded: client '{0}' is registered with the backup server '{1}' in the domain '{2}'", client, serverName, domain));
             return true;
+        }
+
+        /// <summary>
+        /// --backup-cancel=all: the agent sends 'backup-cancel all' to its server, which drops the
+        /// client (cid.bin stays for the uninstall to delete).
+        /// </summary>
+        private static bool Cancel(string logFile, XElement server, string client)
+        {
+            XElement registered = server.Elements("client").FirstOrDefault(c => StandInState.Same(c.Attr("name"), client));
+            if (registered == null)
+            {
+                Log(logFile, "Error", string.Format("MCS#103 Deregistration failed: the client '{0}' is not registered with the backup server '{1}'", client, server.Attr("name")));
+                return false;
+            }
+            registered.Remove();
+            StandInState.Save();
+            Log(logFile, "Info", string.Format("Deregistration succeeded: the backup server '{0}' dropped the client '{1}' after 'backup-cancel all'", server.Attr("name"), client));
+            return false;
         }
 
         private static string Flag(Dictionary<string, string> flags, string name)
