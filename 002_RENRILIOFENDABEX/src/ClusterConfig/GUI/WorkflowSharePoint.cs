@@ -2,9 +2,8 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 {
     /// <summary>
     /// Workflow of the plain SharePoint plug-in. WorkflowSql already branches on
-    /// PlugInTypes.SharePoint and hands those steps to WorkflowFailover.
-    /// NOT YET WRITTEN: only the constructor the wizard calls stands here; its work is filled in
-    /// by the workflow issue, together with WorkflowBase.
+    /// PlugInTypes.SharePoint and hands its Install and Uninstall to WorkflowFailover, so the
+    /// SharePoint client is installed as a failover client in its SQL Server group.
     /// </summary>
     internal class WorkflowSharePoint : WorkflowSql
     {

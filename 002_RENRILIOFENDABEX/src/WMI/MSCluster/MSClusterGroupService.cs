@@ -100,7 +100,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
         /// For a File Server resource, the name of the resource group that holds it, or "False"
         /// when it is a group itself or none was found.
         /// </summary>
-        public string PartOfGroup { get; set; }
+        public string PartOfGroup { get; set; } = "False";
 
         /// <summary>
         /// Var folder of the installed Garladex agent resource, if any.
