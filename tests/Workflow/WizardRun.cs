@@ -73,6 +73,26 @@ namespace RENRILIO.Tests.Workflow
         }
 
         /// <summary>
+        /// The VirtualClientSettings, UserSettings and ClientSettings pages of a virtual client:
+        /// its group and name, a free address on the client network, the folders.
+        /// </summary>
+        internal FederatedClientSettings VirtualClient(string group, string name, string ip = "127.0.0.30")
+        {
+            FederatedClientSettings client = Data.CurrentPlugIn.VirtualClientSettings;
+            client.ClusterGroup = group;
+            client.BackupAgentName = name;
+            client.BackupAgentIP = ip;
+            client.BackupAgentMask = "255.0.0.0";
+            client.SelectedClusterNetwork = "Cluster Network 1";
+            client.ServiceStartName = ClusterConstants.SystemAccountName;
+            client.ServicePassword = string.Empty;
+            client.GarladexClusterVarDir = Folder("var");
+            client.GarladexClusterSysDir = Folder("etc");
+            Data.GarladexServerSettings.GarladexSysDir = client.GarladexClusterSysDir;
+            return client;
+        }
+
+        /// <summary>
         /// Commit: the wizard's own StartWorkflow, as its background worker runs it.
         /// </summary>
         internal bool Commit()

@@ -464,17 +464,15 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         }
 
         /// <summary>
-        /// The path of cid.bin in the var folder as each node sees it: the folder itself on this
-        /// node, through the node's administrative share on the others.
+        /// The path of cid.bin in each node's var folder, through the node's administrative share
+        /// (C:\var on node1 is \\node1\C$\var), so each path names its node.
         /// </summary>
         protected List<string> ConstructCidBinFileVector(string[] nodes, string varDir)
         {
             List<string> files = new List<string>();
             foreach (string node in nodes)
             {
-                string dir = node.Equals(WizardData.LocalNodeName, StringComparison.OrdinalIgnoreCase)
-                    ? varDir : @"\\" + node + @"\" + varDir.Replace(':', '$');
-                files.Add(dir.TrimEnd('\\') + @"\" + ClusterConstants.cidFile);
+                files.Add(@"\\" + node + @"\" + varDir.Replace(':', '$').TrimEnd('\\') + @"\" + ClusterConstants.cidFile);
             }
             return files;
         }
