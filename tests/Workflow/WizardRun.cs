@@ -21,11 +21,18 @@ namespace RENRILIO.Tests.Workflow
     internal sealed class WizardRun : IDisposable
     {
         internal const string Server = "STANDIN-AVS";
+
+        /// <summary>
+        /// The credential prompt's answer (stubs/native), an account of the sample.
+        /// </summary>
+        internal const string Credentials = "WINDOWS_STANDIN_CREDENTIALS";
+        internal const string Account = @"STANDIN\backupuser";
         /// <param name="os">The OS of the node the wizard runs on: Windows Server 2016 (10.0) or
         /// 2008 R2 (6.1).</param>
         internal WizardRun(string os = "10.0")
         {
             Run = new StandInRun();
+            Environment.SetEnvironmentVariable(Credentials, Account + ":Stand-in-Backup1");
             Directory.CreateDirectory(Path.Combine(Run.Folder, "avs", "var"));
             Program.Logger = Program.Logger ?? Logging.LogCreate();
             ClusterConfigWizard.USE_TEST_DATA = false;
@@ -129,6 +136,15 @@ namespace RENRILIO.Tests.Workflow
             return (string)resource.Elements("property").Single(p => (string)p.Attribute("name") == name).Attribute("value");
         }
 
+        /// <summary>
+        /// The ProxyNodes page: each node's rank as a proxy (0 the preferred one, -1 none).
+        /// </summary>
+        internal void Proxies(int local, int node2)
+        {
+            Data.ClusterNodes.Single(n => n.Name == Local).PreferredProxyIndex = local;
+            Data.ClusterNodes.Single(n => n.Name == "STANDIN-NODE2").PreferredProxyIndex = node2;
+        }
+
         internal XElement Client(string name)
         {
             return State.Element("backupServer").Elements("client").SingleOrDefault(c => (string)c.Attribute("name") == name);
@@ -136,6 +152,7 @@ namespace RENRILIO.Tests.Workflow
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable(Credentials, null);
             ClusterConfigWizard.StatusData.ClearStatus();
         }
     }
