@@ -38,6 +38,11 @@ done
 mkdir -p "$ROOT/out/var"
 touch "$ROOT/out/var/av_cluster_config_wizard.cmd"
 ln -sfn "$ROOT/out/var/av_cluster_config_wizard.log" "$AVS/var/av_cluster_config_wizard.log"
+# Mono's File.Exists takes a path that starts with a drive letter as it is written, without
+# MONO_IOMAP: the result page's two logs of fixed name are found under those names too.
+for log in av_cluster_config_wizard.log GarladexClusterConfiguration.log; do
+    ln -sfn "C:/Program Files/avs/var/$log" "$RUN/C:\\Program Files\\avs\\var\\$log"
+done
 
 export MONO_IOMAP=all
 export PATH="$ROOT/stubs/bin:$PATH"

@@ -592,6 +592,8 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
          // executed.
          if (workFlow != null)
          {
+            // The operation's own log, the report the result page shows.
+            Program.Logger.SetAlternateLogFile(wizData.GarladexInstVarDir + clusterConfigWorkflowLogfile);
             OperationStartTime = System.DateTime.Now;
             // The end time holds MinValue while the operation runs. If the workflow throws, it
             // stays MinValue and no elapsed time is logged.
@@ -629,6 +631,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             // Only the Hours, Minutes and Seconds components are used, so whole days are dropped.
             // A run of 1 day, 2 h, 3 min and 4 s is logged as 2 hours, 3 minutes and 4 seconds.
             Program.Logger.Info(timeMessage);
+            Program.Logger.CloseAlternateLogFile();
          }
          else
          {
