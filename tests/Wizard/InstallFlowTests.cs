@@ -29,10 +29,8 @@ namespace RENRILIO.Tests.Wizard
         {
             using (WizardDriver wizard = new WizardDriver("--use_test_wizard_data", "--use_test_wizard_os=" + os))
             {
-                wizard.Press("Next");
-                wizard.With<ListView>("listViewPlugIns", list => list.Items.Cast<ListViewItem>().Single(item => item.Tag.ToString() == plugIn).Selected = true);
-
-                List<string> walked = new List<string>();
+                wizard.ChoosePlugIn(plugIn);
+                List<string> walked = new List<string> { Name(wizard.Page) };
                 while (!(wizard.Page is WizardPageSummary) && walked.Count < 10)
                 {
                     if (wizard.Page is WizardPageServerSettings)
@@ -45,7 +43,7 @@ namespace RENRILIO.Tests.Wizard
                         wizard.With<IPAddressControl>("ipAddressCtrlAgentIP", box => box.Text = "127.0.0.50");
                     }
                     wizard.Press("Next");
-                    walked.Add(wizard.Page.GetType().Name.Replace("WizardPage", string.Empty));
+                    walked.Add(Name(wizard.Page));
                 }
 
                 Assert.Equal(pages, string.Join(" ", walked));
@@ -57,6 +55,11 @@ namespace RENRILIO.Tests.Wizard
                 }
                 Assert.True(wizard.Ui(w => w.Controls.Find("ButtonCommit", true).Single().Visible));
             }
+        }
+
+        private static string Name(WizardPageBase page)
+        {
+            return page.GetType().Name.Replace("WizardPage", string.Empty);
         }
     }
 }

@@ -127,6 +127,33 @@ namespace RENRILIO.Tests.Wizard
         }
 
         /// <summary>
+        /// From the Welcome page, picks the plug-in on the PlugIns page and presses Next.
+        /// </summary>
+        internal void ChoosePlugIn(string plugIn)
+        {
+            Press("Next");
+            With<ListView>("listViewPlugIns", list => list.Items.Cast<ListViewItem>().Single(item => item.Tag.ToString() == plugIn).Selected = true);
+            Press("Next");
+        }
+
+        /// <summary>
+        /// Presses Next as the code validates outside its test mode (the wizard only starts here
+        /// on its sample data).
+        /// </summary>
+        internal void PressNextChecked()
+        {
+            ClusterConfigWizard.USE_TEST_DATA = false;
+            try
+            {
+                Press("Next");
+            }
+            finally
+            {
+                ClusterConfigWizard.USE_TEST_DATA = true;
+            }
+        }
+
+        /// <summary>
         /// Does something with a control of the active page, found by name.
         /// </summary>
         internal void With<T>(string name, Action<T> action) where T : Control

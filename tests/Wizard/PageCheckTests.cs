@@ -1,0 +1,75 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using RENRILIO.FENDABEX.ClusterConfig.GUI;
+using RENRILIO.FENDABEX.ClusterConfig.GUI.Properties;
+using Xunit;
+
+namespace RENRILIO.Tests.Wizard
+{
+    /// <summary>
+    /// The checks that keep the user on a page (JOBS J8, J13), as the code makes them outside its
+    /// test mode: the wizard is walked on its sample data and the page is left checked.
+    /// </summary>
+    [Collection("Wizard")]
+    public class PageCheckTests
+    {
+        private static string Error(ClusterConfigWizard wizard, string provider, string control)
+        {
+            WizardPageBase page = wizard.ActivePage;
+            ErrorProvider errors = (ErrorProvider)page.GetType().GetField(provider, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+            return errors.GetError(page.Controls.Find(control, true).Single());
+        }
+
+        [Fact]
+        public void PrerequisitesHoldTheWizardWhileANodeLacksThePlugIn()
+        {
+            using (WizardDriver wizard = new WizardDriver("--use_test_wizard_data", "--use_test_wizard_os=10.0"))
+            {
+                wizard.ChoosePlugIn("SQL");
+                wizard.Press("Next");
+                // Every node has the client and the plug-in, but one.
+                wizard.Data.ClusterNodes.ForEach(node => node.IsWindowsBaseClientInstalled = node.IsDesiredPlugInInstalled = true);
+                wizard.Data.ClusterNodes[1].IsDesiredPlugInInstalled = false;
+                wizard.PressNextChecked();
+
+                Assert.IsType<WizardPagePrerequisites>(wizard.Page);
+                Assert.False(wizard.Ui(w => w.Controls.Find("ButtonNext", true).Single().Enabled));
+                Assert.Equal(string.Format(Resources.Invalid_Prerequisite_Plugin_Not_Installed, wizard.Data.CurrentPlugIn.OfficialName),
+                             wizard.Ui(w => Error(w, "errorProviderPlugIn", "labelPrereq2")));
+                Assert.Equal(Resources.Requirement_Has_Been_Met, wizard.Ui(w => Error(w, "errorProviderWindowsBackupClient", "labelPrereq1")));
+
+                // With the plug-in on that node too, the same page lets the user on.
+                wizard.Press("Back");
+                wizard.Data.ClusterNodes[1].IsDesiredPlugInInstalled = true;
+                wizard.PressNextChecked();
+                Assert.True(wizard.Ui(w => w.Controls.Find("ButtonNext", true).Single().Enabled));
+            }
+        }
+
+        [Fact]
+        public void AServerPortOutOfRangeKeepsTheServerPageWithItsMessage()
+        {
+            using (WizardDriver wizard = new WizardDriver("--use_test_wizard_data", "--use_test_wizard_os=10.0"))
+            {
+                wizard.ChoosePlugIn("SQLAlwaysOn");
+                while (!(wizard.Page is WizardPageServerSettings))
+                {
+                    wizard.Press("Next");
+                }
+                wizard.Messages.Clear();
+                wizard.With<TextBox>("textBoxServerName", box => box.Text = "STANDIN-AVS");
+                wizard.With<TextBox>("textBoxPort", box => box.Text = "99999");
+                wizard.PressNextChecked();
+
+                Assert.IsType<WizardPageServerSettings>(wizard.Page);
+                Assert.Equal(new[] { Resources.Invalid_Fields_dlg_Msg }, wizard.Messages);
+                Assert.Equal(Resources.Invalid_PortNumber, wizard.Ui(w => Error(w, "errorProviderPortNumber", "textBoxPort")));
+
+                wizard.With<TextBox>("textBoxPort", box => box.Text = "28001");
+                wizard.PressNextChecked();
+                Assert.IsType<WizardPageClientSettings>(wizard.Page);
+            }
+        }
+    }
+}
