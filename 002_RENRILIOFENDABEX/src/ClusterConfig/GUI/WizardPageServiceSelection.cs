@@ -85,6 +85,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
         internal override void PageSetActive(WizardEventArgs e)
         {
+            // The list is rebuilt every time the page becomes active, so it reflects the current
+            // plug-in and action; the base then selects its first item.
+            PopulateServicesListBox();
             base.PageSetActive(e);
 
             // Add and any other options keep the label text the page was last given.
@@ -96,10 +99,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             {
                 labelServices.Text = Resources.Service_Selection_Dettach;
             }
-
-            // The list is rebuilt every time the page becomes active, so it reflects the current
-            // plug-in and action.
-            PopulateServicesListBox();
         }
 
         internal override void SetDataToUIElements()
