@@ -26,6 +26,12 @@ namespace RENRILIO.Tests.Wizard
         internal WizardDriver(params string[] cmdLines)
         {
             File.WriteAllLines(WizardCollection.CmdFile(), cmdLines);
+            // The programs the wizard starts come first on PATH, as in the start script.
+            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "stubs", "bin"));
+            if (!Environment.GetEnvironmentVariable("PATH").StartsWith(stubs))
+            {
+                Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            }
             // The log is opened once per process; closing it lets Main open it as at a real start.
             Logging.CloseLog();
             EventHandler onIdle = null;
