@@ -1,8 +1,10 @@
+extern alias standin;
+
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.ServiceProcess;
+using standin::System.ServiceProcess;
 using System.Text;
 using System.Text.RegularExpressions;
 using RENRILIO.FENDABEX.Common;
@@ -40,6 +42,14 @@ namespace RENRILIO.Garladex.VirtualClientConfig
 
         private const string genericServiceType = "Generic Service";
         private const string networkNameType = "Network Name";
+        /// <summary>
+        /// What the agent writes to its log when it registered, or deregistered after it was
+        /// started with backupCancelParameter (it then sends 'backup-cancel all' to its server).
+        /// </summary>
+        private const string registeredText = "Registration succeeded";
+        private const string deregisteredText = "Deregistration succeeded";
+        private const string backupCancelParameter = "--backup-cancel=all";
+        private const int agentLogTimeoutSeconds = 60;
 
         protected string varDir;
         protected string serverName;
@@ -50,6 +60,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
         private string ipAddress;
         private IPAddressType addressType = IPAddressType.IPv4;
         private string agentServiceName;
+        private string agentParameters;
         private string agentResourceName;
         private string networkResourceName;
         private string ipResourceName;
@@ -230,8 +241,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                     {
                         agentResourceName = name;
                         agentServiceName = provider.GetPropertyValue(name, "ServiceName");
-                        Match vardir = Regex.Match(provider.GetPropertyValue(name, "StartupParameters"), Regex.Escape(ClusterConstants.varDirParameter) + "(\"[^\"]*\"|\\S+)");
-                        varDir = vardir.Success ? vardir.Groups[1].Value.Trim('"') : null;
+                        agentParameters = provider.GetPropertyValue(name, "StartupParameters");
                     }
                     else if (type == networkNameType)
                     {
@@ -377,8 +387,8 @@ namespace RENRILIO.Garladex.VirtualClientConfig
 
         /// <summary>
         /// Adds the agent's Generic Service resource to the group, with the start-up parameters
-        /// that register it with the backup server, brings the group online and checks that the
-        /// agent registered (its cid.bin in the var folder).
+        /// that register it with the backup server, brings the group online and waits for the
+        /// agent's log to tell that it registered.
         /// </summary>
         public bool configureAvagentService(int port, string domain)
         {
@@ -407,17 +417,11 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                     new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = s.ToString() },
                     new MSClusterParameters { Name = "UseNetworkName", Type = "int", Value = "1" },
                 });
-                if (!ClusterPS.SetClusterResourceDependency(agentResourceName, networkResourceName, clustername)
-                    || !ClusterPS.StartClusterGroup(clustername, clusterGroup))
-                {
-                    return false;
-                }
-                bool registered = File.Exists(var + "\\" + ClusterConstants.cidFile);
-                if (!registered)
-                {
-                    Logging.LogCreate().Error(string.Format("The agent did not register with the backup server '{0}': see {1}\\{2}", serverName, var, ClusterConstants.avagentLogFile));
-                }
-                return registered;
+                string logFile = var + "\\" + ClusterConstants.avagentLogFile;
+                long logStart = File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
+                return ClusterPS.SetClusterResourceDependency(agentResourceName, networkResourceName, clustername)
+                    && ClusterPS.StartClusterGroup(clustername, clusterGroup)
+                    && WaitForAgentLog(logFile, logStart, registeredText, null);
             }
             catch (Exception e)
             {
@@ -446,13 +450,90 @@ namespace RENRILIO.Garladex.VirtualClientConfig
             }
         }
 
+        /// <summary>
+        /// Reads what the agent writes to its log after the offset until a line holds the text
+        /// (true) or an MCS# error code (false, unless it is doneCode), or the time is up.
+        /// </summary>
+        private bool WaitForAgentLog(string logFile, long offset, string text, string doneCode)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(agentLogTimeoutSeconds);
+            do
+            {
+                if (File.Exists(logFile))
+                {
+                    string written;
+                    using (StreamReader reader = new StreamReader(new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    {
+                        reader.BaseStream.Seek(offset, SeekOrigin.Begin);
+                        written = reader.ReadToEnd();
+                    }
+                    if (written.Contains(text))
+                    {
+                        return true;
+                    }
+                    Match error = Regex.Match(written, ".*MCS#\\d+.*");
+                    if (error.Success)
+                    {
+                        Logging.LogCreate().Error(string.Format("The agent failed: {0}", error.Value.Trim()));
+                        errorString.Append(error.Value.Trim());
+                        return doneCode != null && error.Value.Contains(doneCode);
+                    }
+                }
+                System.Threading.Thread.Sleep(500);
+            }
+            while (DateTime.Now < deadline);
+            Logging.LogCreate().Error(string.Format("The agent's log {0} does not tell '{1}' within {2} seconds", logFile, text, agentLogTimeoutSeconds));
+            return false;
+        }
+
         #endregion
 
         #region Uninstall
 
+        /// <summary>
+        /// Starts the group's agent once more with --backup-cancel=all, so that it has its backup
+        /// server drop the client, and waits for its log to tell so (a client the server does not
+        /// know, MCS#103, counts as done); then the agent's start-up parameters are put back and
+        /// its cid.bin, which names the dropped client, is deleted.
+        /// </summary>
         public bool DeregisterFromAvServer()
         {
-            throw new NotImplementedException();
+            if (agentResourceName == null || string.IsNullOrEmpty(agentParameters))
+            {
+                Logging.LogCreate().Error(string.Format("The cluster group '{0}' holds no agent resource", clusterGroup));
+                return false;
+            }
+            Match vardir = Regex.Match(agentParameters, Regex.Escape(ClusterConstants.varDirParameter) + "(\"[^\"]*\"|\\S+)");
+            Match logfile = Regex.Match(agentParameters, Regex.Escape(ClusterConstants.logfileParameter) + "(\"[^\"]*\"|\\S+)");
+            string var = vardir.Groups[1].Value.Trim('"').TrimEnd('\\');
+            string logFile = logfile.Success ? logfile.Groups[1].Value.Trim('"') : var + "\\" + ClusterConstants.avagentLogFile;
+            try
+            {
+                ClusterDataProvider provider = new ClusterDataProvider();
+                ClusterPS.StopResource(clustername, agentResourceName);
+                provider.SetPropertyValue(agentResourceName, new List<MSClusterParameters>
+                {
+                    new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = agentParameters + " " + backupCancelParameter },
+                });
+                long logStart = File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
+                ClusterPS.StartResource(clustername, agentResourceName);
+                bool deregistered = WaitForAgentLog(logFile, logStart, deregisteredText, ClusterConstants.AvagentClientNotRegisteredAsCIDErrorCode);
+                ClusterPS.StopResource(clustername, agentResourceName);
+                provider.SetPropertyValue(agentResourceName, new List<MSClusterParameters>
+                {
+                    new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = agentParameters },
+                });
+                if (deregistered && File.Exists(var + "\\" + ClusterConstants.cidFile))
+                {
+                    File.Delete(var + "\\" + ClusterConstants.cidFile);
+                }
+                return deregistered;
+            }
+            catch (Exception e)
+            {
+                Logging.LogCreate().Error(string.Format("Failed to deregister the agent '{0}': {1}", agentResourceName, e.Message));
+                return false;
+            }
         }
 
         /// <summary>

@@ -1,0 +1,34 @@
+using Xunit;
+
+namespace RENRILIO.Tests.Module
+{
+    /// <summary>
+    /// New-AvVirtualClient's checks of its parameters, in the order it makes them: each bad value
+    /// answers with the cmdlet's own error record, and nothing is created.
+    /// </summary>
+    [Collection(StandInRun.Collection)]
+    public class ValidationTests
+    {
+        private readonly StandInRun run = new StandInRun();
+
+        [Fact]
+        public void BadAddressMaskPortOrServerIsRefused()
+        {
+            string output = Pwsh.Run(run,
+                "New-AvVirtualClient 127.0.0.x 255.0.0.0 var avexvss -GarladexServerIpAddress 127.0.0.20; " +
+                "New-AvVirtualClient 127.0.0.50 255.255.x.0 var avexvss -GarladexServerIpAddress 127.0.0.20; " +
+                "New-AvVirtualClient ::ffff:127.0.0.50 129 var avexvss -GarladexServerIpAddress 127.0.0.20; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss -GarladexServerIpAddress 127.0.0.20 -GarladexServerPortNumber 1024; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss -GarladexServerPortNumber 49152; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss");
+
+            Assert.Contains("error: Invalid IP Address Field 127.0.0.x,RENRILIO.Garladex.VirtualClientConfig.InstallGarladexVirtualClient | IPAddress", output);
+            Assert.Contains("error: Invalid Netmask Field 255.255.x.0,RENRILIO.Garladex.VirtualClientConfig.InstallGarladexVirtualClient | Net Mask", output);
+            Assert.Contains("error: Invalid Netmask Field 129,", output);
+            Assert.Contains("error: Invalid port number1024,", output);
+            Assert.Contains("error: Invalid port number49152,", output);
+            Assert.Contains("error: Invalid Garladex Server IP Address ,RENRILIO.Garladex.VirtualClientConfig.InstallGarladexVirtualClient | serverName", output);
+            Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(run.Folder, "var")));
+        }
+    }
+}
