@@ -14,7 +14,7 @@ namespace RENRILIO.Tests.Module
 
         /// <summary>
         /// Runs the script after Import-Module and returns what it printed; the errors it wrote
-        /// are printed last, as "error: <FullyQualifiedErrorId> | <exception message>".
+        /// are printed last, as "error: <FullyQualifiedErrorId> | <exception message> | <target object>".
         /// </summary>
         internal static string Run(StandInRun run, string script, string credentials = null)
         {
@@ -35,7 +35,7 @@ namespace RENRILIO.Tests.Module
             }
             string module = Path.Combine(Root, "out", "module", "RENRILIO.Garladex.VirtualClientConfig.dll");
             string command = "$PSStyle.OutputRendering = 'PlainText'; $ProgressPreference = 'SilentlyContinue'; Import-Module '" + module + "'; "
-                + script + "; $Error | ForEach-Object { 'error: ' + $_.FullyQualifiedErrorId + ' | ' + $_.Exception.Message }";
+                + script + "; $Error | ForEach-Object { 'error: ' + $_.FullyQualifiedErrorId + ' | ' + $_.Exception.Message + ' | ' + $_.TargetObject }";
             start.Arguments = "-NoProfile -NonInteractive -EncodedCommand " + Convert.ToBase64String(System.Text.Encoding.Unicode.GetBytes(command));
             using (Process pwsh = Process.Start(start))
             {

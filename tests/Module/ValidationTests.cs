@@ -30,5 +30,31 @@ namespace RENRILIO.Tests.Module
             Assert.Contains("error: Invalid Garladex Server IP Address ,RENRILIO.Garladex.VirtualClientConfig.InstallGarladexVirtualClient | serverName", output);
             Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(run.Folder, "var")));
         }
+
+        [Fact]
+        public void VarFolderPluginClientNameOrNetworkThatDoNotFitAreRefused()
+        {
+            const string tail = " -GarladexServerIpAddress 127.0.0.20 -ClientNetworkName STANDIN-VC1";
+            string output = Pwsh.Run(run,
+                @"[IO.Directory]::CreateDirectory('\\STANDIN-NODE2\C$\Old\var'); [IO.File]::WriteAllText('\\STANDIN-NODE2\C$\Old\var\cid.bin', 'STANDIN-AVS'); " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 local hypervvss" + tail + "; " +
+                @"New-AvVirtualClient 127.0.0.50 255.0.0.0 '\\STANDIN-NODE2\C$\Old\var' hypervvss" + tail + "; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var nosuch" + tail + "; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss -GarladexServerIpAddress 127.0.0.20 -ClientNetworkName STANDIN-VCLIENT1; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss -GarladexServerIpAddress 127.0.0.20 -ClientNetworkName localhost; " +
+                "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss 'Cluster Network 9'" + tail);
+
+            Assert.Equal(2, Count(output, "error: Invalid var directory path. Please check the path is in SMB share and 'cid.bin' does not already exist.,"));
+            Assert.Contains("error: Invalid Plugin,", output);
+            Assert.Equal(2, Count(output, "error: Invalid Client Network Name,"));
+            Assert.Contains("Available Cluster Networks:  Cluster Network 1 Cluster Network 2", output);
+            Assert.Contains("error: Invalid Cluster Network,", output);
+            Assert.DoesNotContain(run.State.Element("cluster").Elements("group"), g => (string)g.Attribute("name") == "Garladex backup cluster client for STANDIN-CLU");
+        }
+
+        private static int Count(string text, string part)
+        {
+            return text.Split(new[] { part }, System.StringSplitOptions.None).Length - 1;
+        }
     }
 }
