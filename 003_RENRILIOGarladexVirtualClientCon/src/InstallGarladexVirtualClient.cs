@@ -240,8 +240,10 @@ namespace RENRILIO.Garladex.VirtualClientConfig
             if (GarladexServerIpAddress != null)
             {
                 // The result is ignored, so any string given as the server IP is accepted here;
-                // the call can still change ipAddrType.
+                // ipAddrType stays the client address's family.
+                IPAddressType clientAddrType = ipAddrType;
                 validateIpAddress(GarladexServerIpAddress);
+                ipAddrType = clientAddrType;
                 
                 garladexServerName = GarladexServerIpAddress;
                 bretVal = true;

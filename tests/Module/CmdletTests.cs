@@ -63,6 +63,18 @@ namespace RENRILIO.Tests.Module
         }
 
         [Fact]
+        public void NewWithAnIPv6AddressMakesAnIPv6AddressResourceWithItsPrefixLength()
+        {
+            string output = Pwsh.Run(run, New.Replace("127.0.0.50 255.0.0.0", "::ffff:127.0.0.50 104"));
+
+            Assert.DoesNotContain("error:", output);
+            XElement address = Group("VC1").Element("resource");
+            Assert.Equal("IPv6 Address", (string)address.Attribute("type"));
+            Assert.Contains(address.Elements("property"), p => (string)p.Attribute("name") == "PrefixLength" && (string)p.Attribute("value") == "104");
+            Assert.Contains("--addr-family=6", Group("VC1").Elements("resource").Last().ToString());
+        }
+
+        [Fact]
         public void SetProxyClientWritesTheProxyFlagAndRunsTheHelperServiceAsTheAccount()
         {
             string output = Pwsh.Run(run, @"Set-AvProxyClient STANDIN-NODE2 -InstallProxy $true -ChangeServiceCredentials $true; [IO.File]::ReadAllText('\\STANDIN-NODE2\C$\Program Files\avs\var\avhypervvss.cmd')",
