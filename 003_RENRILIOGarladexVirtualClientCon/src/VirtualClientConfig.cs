@@ -56,7 +56,6 @@ namespace RENRILIO.Garladex.VirtualClientConfig
         private string machineName = ".";
         private string clusterNetwork;
         private string clusterGroup;
-        private string clientName;
         private string ipAddress;
         private IPAddressType addressType = IPAddressType.IPv4;
         private string agentServiceName;
@@ -224,7 +223,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
 
         /// <summary>
         /// Reads the virtual client of a group: its agent, network name and IP address resources,
-        /// the agent's service, its var folder and its client name.
+        /// and the agent's service and start-up parameters.
         /// </summary>
         public void GetClusterResourceInfo(string group)
         {
@@ -246,7 +245,6 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                     else if (type == networkNameType)
                     {
                         networkResourceName = name;
-                        clientName = provider.GetPropertyValue(name, "DnsName");
                     }
                     else if (type == ClusterConstants.ipAddress || type == ClusterConstants.ipv6Address)
                     {
@@ -348,7 +346,6 @@ namespace RENRILIO.Garladex.VirtualClientConfig
         /// </summary>
         public bool AddClusterResource(string clientNetworkName, string ip, string mask, IPAddressType ipType)
         {
-            clientName = clientNetworkName;
             ipAddress = ip;
             addressType = ipType;
             ipResourceName = clientNetworkName + " address resource";
