@@ -63,6 +63,19 @@ namespace RENRILIO.Tests.Module
         }
 
         [Fact]
+        public void RemoveDeregistersAndRemovesThem()
+        {
+            string output = Pwsh.Run(run, New + "; Remove-AvVirtualClient VC1; [IO.File]::Exists('" + VarDir + @"\cid.bin')");
+
+            Assert.DoesNotContain("error:", output);
+            Assert.EndsWith("False", output.Trim());
+            Assert.Null(Group("VC1"));
+            Assert.Empty(AgentServices());
+            Assert.Null(Client("STANDIN-VC1"));
+            Assert.NotNull(Client("STANDIN-SQL"));
+        }
+
+        [Fact]
         public void NewWithAnIPv6AddressMakesAnIPv6AddressResourceWithItsPrefixLength()
         {
             string output = Pwsh.Run(run, New.Replace("127.0.0.50 255.0.0.0", "::ffff:127.0.0.50 104"));
