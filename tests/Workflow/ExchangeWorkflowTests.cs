@@ -93,13 +93,14 @@ namespace RENRILIO.Tests.Workflow
         }
 
         [Fact]
-        public void AddCreatesTheAgentServiceOnANodeThatHasNone()
+        public void AddCreatesTheAgentServiceOnANodeThatHasNoneAndAnUnregisteredClientIsRemoved()
         {
             using (WizardRun run = new WizardRun())
             {
                 run.Start(PlugIn.PlugInTypes.ExchangeDAG, Options.Install);
-                run.VirtualClient(Group, Agent);
+                run.VirtualClient(Group, Agent).AutoRegisterClient = false;
                 Assert.True(run.Commit());
+                Assert.Equal("Offline", (string)run.Resource(AgentResource).Attribute("state"));
                 // The service went missing on the second node (as on a node that joined later).
                 XElement state = run.State;
                 state.Elements("machine").Single(m => (string)m.Attribute("name") == "STANDIN-NODE2").Elements("service").Single(s => (string)s.Attribute("name") == Service).Remove();
@@ -111,6 +112,13 @@ namespace RENRILIO.Tests.Workflow
                 Assert.Equal(ClusterConfigWizard.CompletionStatus.Success, run.Data.CompletionStatus);
                 Assert.Equal("\"" + run.Data.GarladexInstSysDir + "avagent.exe\"", (string)run.Service("STANDIN-NODE2", Service).Attribute("path"));
                 Assert.Contains(string.Format(Resources.Status_Successfully_Add_Clients, run.Data.CurrentPlugIn.ClientName, "STANDIN-NODE2"), ClusterConfigWizard.StatusData.StatusList);
+
+                // The server never knew the client: Uninstall notes it and goes on.
+                run.Start(PlugIn.PlugInTypes.ExchangeDAG, Options.Uninstall);
+                Assert.True(run.Commit());
+                Assert.Contains(Resources.Warn_Note_Not_Registered, ClusterConfigWizard.StatusData.StatusList);
+                Assert.Null(run.Group(Group));
+                Assert.Null(run.Service("STANDIN-NODE2", Service));
             }
         }
 

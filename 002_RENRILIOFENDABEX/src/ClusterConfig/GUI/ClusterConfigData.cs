@@ -2183,6 +2183,8 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 foreach (MSAvailabilityGroup availabilityGroup in wmiClusterDataProvider.WmiAvailabilityGroupList)
                 {
                     AvailabilityGroup csvAvailabilityGroup = new AvailabilityGroup(availabilityGroup.Name, availabilityGroup.Listeners, availabilityGroup.IsInUse, availabilityGroup.Nodes, availabilityGroup.ResourceName,availabilityGroup.CurrentOwner,availabilityGroup.ClusterGroup,availabilityGroup.ResourceNetworkName);
+                    csvAvailabilityGroup.IpAddresses = availabilityGroup.ClusterGroupService.IpAddresses;
+                    csvAvailabilityGroup.DnsNames = availabilityGroup.ClusterGroupService.DnsNames;
                     Program.Logger.Info(string.Format("Adding '{0}' to the list of availability groups. Cluster group = '{1}'; Cluster Resource Network Name = '{2}'", csvAvailabilityGroup.Name, availabilityGroup.ClusterGroup, availabilityGroup.ResourceNetworkName));
                     availabilityGroups.Add(csvAvailabilityGroup);
                 }
