@@ -2,8 +2,10 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using RENRILIO.FENDABEX.ClusterConfig.GUI;
+using RENRILIO.FENDABEX.Common;
 using Xunit;
 using Options = RENRILIO.FENDABEX.ClusterConfig.GUI.ClusterConfigWizard.ClusterConfigOptions;
+using Resources = RENRILIO.FENDABEX.ClusterConfig.GUI.Properties.Resources;
 
 namespace RENRILIO.Tests.Workflow
 {
@@ -55,7 +57,7 @@ namespace RENRILIO.Tests.Workflow
                     WizardRun.Property(agent, "StartupParameters"));
                 Assert.Contains("Registration succeeded", File.ReadAllLines(var + @"\avagent.log").Last());
                 Assert.Equal(run.Client("STANDIN-FS").Attribute("cid").Value, File.ReadAllLines(var + @"\cid.bin")[1]);
-                Assert.Contains(string.Format(RENRILIO.FENDABEX.ClusterConfig.GUI.Properties.Resources.Status_Registered_Successfully, run.Data.CurrentPlugIn.ClientName),
+                Assert.Contains(string.Format(Resources.Status_Registered_Successfully, run.Data.CurrentPlugIn.ClientName),
                     ClusterConfigWizard.StatusData.StatusList);
 
                 // A later session finds the agent and removes it.
@@ -69,6 +71,39 @@ namespace RENRILIO.Tests.Workflow
                 Assert.Contains("Deregistration succeeded", File.ReadAllText(var + @"\avagent.log"));
                 Assert.False(File.Exists(var + @"\cid.bin"));
                 Assert.Equal("Online", (string)run.Resource("File Server (\\\\STANDIN-FS)").Attribute("state"));
+            }
+        }
+
+        [Fact]
+        public void ARegistrationTheServerRefusesEndsInTheCleanupOfTheResourceAndServices()
+        {
+            using (WizardRun run = new WizardRun("6.1"))
+            {
+                SelectFileServer(run, run.Start(PlugIn.PlugInTypes.FailoverFileServer, Options.Install, "/nosuch"));
+                Assert.False(run.Commit());
+
+                Assert.Equal(ClusterConfigWizard.CompletionStatus.Failure, run.Data.CompletionStatus);
+                Assert.Contains(ClusterConstants.AvagentInvalidDomainErrorCode, File.ReadAllLines(run.Folder("var") + @"\avagent.log").Last());
+                Assert.Contains(Resources.Warn_Note_Domain_NotExists, ClusterConfigWizard.StatusData.StatusList);
+                Assert.Null(run.Resource(AgentResource));
+                Assert.Null(run.Service(run.Local, Service));
+                Assert.Null(run.Service("STANDIN-NODE2", Service));
+                Assert.Null(run.Client("STANDIN-FS"));
+            }
+        }
+
+        [Fact]
+        public void AddIsRefusedByTheFailoverSqlAndProxyWorkflows()
+        {
+            using (WizardRun run = new WizardRun())
+            {
+                string before = File.ReadAllText(run.Run.StatePath);
+                foreach (PlugIn.PlugInTypes plugIn in new[] { PlugIn.PlugInTypes.SAP, PlugIn.PlugInTypes.SQL, PlugIn.PlugInTypes.ProxyFileServer })
+                {
+                    run.Start(plugIn, Options.Add);
+                    Assert.False(run.Commit());
+                }
+                Assert.Equal(before, File.ReadAllText(run.Run.StatePath));
             }
         }
     }
