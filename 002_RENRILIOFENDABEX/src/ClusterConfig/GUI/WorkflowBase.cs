@@ -405,15 +405,15 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         /// </summary>
         protected void ConstructPluginParameters()
         {
-            foreach (string cmdPath in ConvertCmdFilesToCmdPaths().Split(ClusterConstants.multiCmdFileSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+            foreach (string cmdFile in CmdFile.Split(ClusterConstants.multiCmdFileSeparator.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
             {
                 foreach (ClusterNode node in WizardData.ClusterNodes)
                 {
                     if (node.OverwriteIP)
                     {
                         string flag = ClusterConstants.clusterNodeFlag + node.Name + "(" + node.SelectedIP + ")";
-                        Program.Logger.Info(string.Format(Properties.Resources.Info_Plugin_Param, flag, cmdPath));
-                        Utility.AddFlagToCmdFile(flag, Path.GetFileName(cmdPath), Path.GetDirectoryName(cmdPath), errorString, false);
+                        Program.Logger.Info(string.Format(Properties.Resources.Info_Plugin_Param, flag, cmdFile));
+                        Utility.AddFlagToCmdFile(flag, cmdFile.Trim(), settings.GarladexClusterVarDir, errorString, false);
                     }
                 }
             }
