@@ -42,13 +42,6 @@ namespace RENRILIO.Garladex.VirtualClientConfig
 
         private const string genericServiceType = "Generic Service";
         private const string networkNameType = "Network Name";
-        /// <summary>
-        /// What the agent writes to its log when it registered, or deregistered after it was
-        /// started with backupCancelParameter (it then sends 'backup-cancel all' to its server).
-        /// </summary>
-        private const string registeredText = "Registration succeeded";
-        private const string deregisteredText = "Deregistration succeeded";
-        private const string backupCancelParameter = "--backup-cancel=all";
         private const int agentLogTimeoutSeconds = 60;
 
         protected string varDir;
@@ -418,7 +411,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                 long logStart = File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
                 return ClusterPS.SetClusterResourceDependency(agentResourceName, networkResourceName, clustername)
                     && ClusterPS.StartClusterGroup(clustername, clusterGroup)
-                    && WaitForAgentLog(logFile, logStart, registeredText, null);
+                    && WaitForAgentLog(logFile, logStart, ClusterConstants.AvagentRegistrationSucceededText, null);
             }
             catch (Exception e)
             {
@@ -510,11 +503,11 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                 ClusterPS.StopResource(clustername, agentResourceName);
                 provider.SetPropertyValue(agentResourceName, new List<MSClusterParameters>
                 {
-                    new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = agentParameters + " " + backupCancelParameter },
+                    new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = agentParameters + " " + ClusterConstants.avagentBackupCancelParameter },
                 });
                 long logStart = File.Exists(logFile) ? new FileInfo(logFile).Length : 0;
                 ClusterPS.StartResource(clustername, agentResourceName);
-                bool deregistered = WaitForAgentLog(logFile, logStart, deregisteredText, ClusterConstants.AvagentClientNotRegisteredAsCIDErrorCode);
+                bool deregistered = WaitForAgentLog(logFile, logStart, ClusterConstants.AvagentDeregistrationSucceededText, ClusterConstants.AvagentClientNotRegisteredAsCIDErrorCode);
                 ClusterPS.StopResource(clustername, agentResourceName);
                 provider.SetPropertyValue(agentResourceName, new List<MSClusterParameters>
                 {

@@ -429,6 +429,15 @@ namespace RENRILIO.FENDABEX.Common
         /// </summary>
         internal static string LogFileDateTimeFormat = "yyyy/MM/dd HH:mm:ss";
 
+        /// <summary>
+        /// What the agent logs when the backup server registered it, and when the server dropped
+        /// it after the agent was started with avagentBackupCancelParameter, which makes it send
+        /// 'backup-cancel all'.
+        /// </summary>
+        internal static string AvagentRegistrationSucceededText = "Registration succeeded";
+        internal static string AvagentDeregistrationSucceededText = "Deregistration succeeded";
+        internal static string avagentBackupCancelParameter = "--backup-cancel=all";
+
         internal static string AvagentClientNotRegisteredAsCIDErrorCode = "MCS#103";
         internal static string AvagentReregisterErrorCode = "MCS#110";
         internal static string AvagentInvalidDomainErrorCode = "MCS#112";

@@ -30,19 +30,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         #region Constants
 
         /// <summary>
-        /// What the agent writes to its log when the backup server registered it, and when the
-        /// server dropped it.
-        /// </summary>
-        private const string RegistrationSucceededText = "Registration succeeded";
-        private const string DeregistrationSucceededText = "Deregistration succeeded";
-
-        /// <summary>
-        /// The agent start-up parameter that makes the agent send 'backup-cancel all' to its
-        /// backup server, which then drops the client.
-        /// </summary>
-        private const string BackupCancelParameter = "--backup-cancel=all";
-
-        /// <summary>
         /// The MCS# codes a refused registration is logged with.
         /// </summary>
         private static readonly string[] RegistrationErrors =
@@ -769,7 +756,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         protected bool CheckRegistration(string varDir, string serviceOrAgentName, string serverName)
         {
             Program.Logger.Info(string.Format(Properties.Resources.Info_Checking_Reg_Status, serviceOrAgentName, serverName));
-            return WaitForAgentLog(varDir.TrimEnd('\\') + @"\" + ClusterConstants.avagentLogFile, RegistrationSucceededText, null);
+            return WaitForAgentLog(varDir.TrimEnd('\\') + @"\" + ClusterConstants.avagentLogFile, ClusterConstants.AvagentRegistrationSucceededText, null);
         }
 
         /// <summary>
@@ -795,10 +782,10 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 Match varDir = Regex.Match(parameters, Regex.Escape(ClusterConstants.varDirParameter) + "\"?([^\"]+)");
                 string log = logFile.Success ? logFile.Groups[1].Value.Trim() : varDir.Groups[1].Value.Trim().TrimEnd('\\') + @"\" + ClusterConstants.avagentLogFile;
                 Cluster.StopResource(string.Empty, agentResourceName);
-                SetResourceProperties(agentResourceName, new List<MSClusterParameters> { new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = parameters + " " + BackupCancelParameter } });
+                SetResourceProperties(agentResourceName, new List<MSClusterParameters> { new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = parameters + " " + ClusterConstants.avagentBackupCancelParameter } });
                 UpdateStatus(true, string.Format(Properties.Resources.Status_Uninitialize_Agent, agentResourceName));
                 bool result = StartBackupAgent(agentResourceName)
-                    && WaitForAgentLog(log, DeregistrationSucceededText, ClusterConstants.AvagentClientNotRegisteredAsCIDErrorCode);
+                    && WaitForAgentLog(log, ClusterConstants.AvagentDeregistrationSucceededText, ClusterConstants.AvagentClientNotRegisteredAsCIDErrorCode);
                 Cluster.StopResource(string.Empty, agentResourceName);
                 SetResourceProperties(agentResourceName, new List<MSClusterParameters> { new MSClusterParameters { Name = "StartupParameters", Type = "string", Value = parameters } });
                 return result;
