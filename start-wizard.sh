@@ -39,8 +39,9 @@ mkdir -p "$ROOT/out/var"
 touch "$ROOT/out/var/av_cluster_config_wizard.cmd"
 ln -sfn "$ROOT/out/var/av_cluster_config_wizard.log" "$AVS/var/av_cluster_config_wizard.log"
 # Mono's File.Exists takes a path that starts with a drive letter as it is written, without
-# MONO_IOMAP: the result page's two logs of fixed name are found under those names too.
-for log in av_cluster_config_wizard.log GarladexClusterConfiguration.log; do
+# MONO_IOMAP: the result page's two logs of fixed name, and the log of an agent whose var folder
+# is this one, are found under those names too.
+for log in av_cluster_config_wizard.log GarladexClusterConfiguration.log avagent.log; do
     ln -sfn "C:/Program Files/avs/var/$log" "$RUN/C:\\Program Files\\avs\\var\\$log"
 done
 
