@@ -25,14 +25,16 @@ namespace RENRILIO.Tests.Library
         {
             StringBuilder errors = new StringBuilder();
             Assert.True(Utility.AddFlagToCmdFile("--proxy", "avhypervvss.cmd", varDir, errors));
+            Assert.True(Utility.AddFlagToCmdFile("--federated-type=CSV", "avhypervvss.cmd", varDir, errors));
             Assert.True(Utility.AddFlagToCmdFile("--multi-proxy=node1,node2", "avhypervvss.cmd", varDir, errors, true));
             Assert.True(Utility.AddFlagToCmdFile("--proxy", "avhypervvss.cmd", varDir, errors));
-            Assert.Equal(new[] { "--proxy", "", "--multi-proxy=node1,node2" }, File.ReadAllLines(CmdPath));
+            Assert.Equal(new[] { "--proxy", "--federated-type=CSV", "", "", "--multi-proxy=node1,node2" }, File.ReadAllLines(CmdPath));
             Assert.True(Utility.DoesFlagExistInCmdFile(CmdPath, "--multi-proxy="));
 
             // The match is a case-insensitive substring of the line, blank lines go too, and an
             // emptied file is deleted.
             Assert.True(Utility.RemoveFlagFromCmdFile("--MULTI-PROXY", "avhypervvss.cmd", varDir));
+            Assert.True(Utility.RemoveFlagFromCmdFile("--federated-type", "avhypervvss.cmd", varDir));
             Assert.Equal(new[] { "--proxy" }, File.ReadAllLines(CmdPath));
             Assert.True(Utility.RemoveFlagFromCmdFile("--proxy", "avhypervvss.cmd", varDir));
             Assert.False(File.Exists(CmdPath));

@@ -52,7 +52,7 @@ namespace RENRILIO.Tests.Workflow
                     Assert.Equal("Running", (string)run.Service(node, "WinClusterSvc").Attribute("state"));
                     Assert.NotNull(run.Service(node, Service));
                 }
-                Assert.Equal(new[] { "--target-rct-server=STANDIN-CLU", "", "--multi-proxy=" + run.Local + ",STANDIN-NODE2" },
+                Assert.Equal(new[] { "--target-rct-server=STANDIN-CLU", "", "", "--multi-proxy=" + run.Local + ",STANDIN-NODE2" },
                     File.ReadAllLines(var + @"\avhypervvss.cmd"));
                 Assert.Equal(new[] { "--browse-csv-only", "--browse-smb-shares-list" }, File.ReadAllLines(var + @"\avtar.cmd"));
                 XElement agent = run.Resource(AgentResource);

@@ -27,7 +27,7 @@ namespace RENRILIO.Tests.Workflow
                 Assert.True(run.Commit());
 
                 string cmdFile = run.Data.GarladexInstVarDir + "avhypervvss.cmd";
-                Assert.Equal(new[] { "--proxy", "", "--multi-proxy=" + run.Local + ", STANDIN-NODE2", "--change-csv-ownership", "--target-rct-server=\"\"" },
+                Assert.Equal(new[] { "--proxy", "", "", "--multi-proxy=" + run.Local + ", STANDIN-NODE2", "--change-csv-ownership", "--target-rct-server=\"\"" },
                     File.ReadAllLines(cmdFile));
                 Assert.Equal(WizardRun.Account, (string)run.Service(run.Local, "WinClusterSvc").Attribute("account"));
                 Assert.Equal("Running", (string)run.Service(run.Local, "WinClusterSvc").Attribute("state"));

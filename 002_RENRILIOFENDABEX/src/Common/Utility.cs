@@ -354,9 +354,9 @@ namespace RENRILIO.FENDABEX.Common
             {
                 if (!File.Exists(cmdPath))
                 {
-                    // A new file holds the flag with no line break after it. Later appends go into
-                    // existing files with WriteLine.
-                    File.WriteAllText(cmdPath, cmdFlag);
+                    // A new file holds the flag on a line of its own, as later appends write it
+                    // with WriteLine.
+                    File.WriteAllText(cmdPath, cmdFlag + Environment.NewLine);
                     success = true;
                 }
                 else
