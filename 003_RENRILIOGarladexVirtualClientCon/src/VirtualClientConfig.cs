@@ -1,10 +1,8 @@
-extern alias standin;
-
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using standin::System.ServiceProcess;
+using System.ServiceProcess;
 using System.Text;
 using System.Text.RegularExpressions;
 using RENRILIO.FENDABEX.Common;
@@ -185,8 +183,8 @@ namespace RENRILIO.Garladex.VirtualClientConfig
         }
 
         /// <summary>
-        /// The first agent resource of the cluster, a Generic Service named with the agent
-        /// resource prefix, and its group.
+        /// The virtual client's agent resource, the one configureAvagentService names for the
+        /// cluster, and its group.
         /// </summary>
         public bool GetVirtualClientResource(out string resourceName, out string groupName)
         {
@@ -198,8 +196,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                 foreach (var resource in resources)
                 {
                     string name = resource.Properties["Name"].Value.ToString();
-                    if (resource.Properties["ResourceType"].Value.ToString() == genericServiceType
-                        && (name.StartsWith(ClusterConstants.clusterServiceResourcePrefix) || name.StartsWith(ClusterConstants.oldClusterServiceResourcePrefix)))
+                    if (name == ClusterConstants.clusterServiceResourcePrefix + clustername)
                     {
                         resourceName = name;
                         groupName = resource.Properties["OwnerGroup"].Value.ToString();

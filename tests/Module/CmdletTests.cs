@@ -33,16 +33,18 @@ namespace RENRILIO.Tests.Module
         }
 
         [Fact]
-        public void GetListsTheClusterItsNodesAndTheVirtualClient()
+        public void GetListsTheClusterItsNodesAndTheVirtualClientThatNewMade()
         {
-            string output = Pwsh.Run(run, "Get-AvVirtualClient");
+            string[] output = Pwsh.Run(run, "Get-AvVirtualClient; '-----'; " + New + "; '-----'; Get-AvVirtualClient").Split(new[] { "-----" }, StringSplitOptions.None);
 
-            Assert.Contains("Cluster name  : STANDIN-CLU", output);
-            Assert.Contains("Node name[0]  : " + Environment.MachineName, output);
-            Assert.Contains("Node name[1]  : STANDIN-NODE2", output);
-            Assert.Contains("Group Name : SQL Server (MSSQLSERVER)", output);
-            Assert.Contains("Resource Name : Contoso Garladex Backup Agent resource for STANDIN-SQL", output);
-            Assert.DoesNotContain("error:", output);
+            Assert.Contains("Cluster name  : STANDIN-CLU", output[0]);
+            Assert.Contains("Node name[0]  : " + Environment.MachineName, output[0]);
+            Assert.Contains("Node name[1]  : STANDIN-NODE2", output[0]);
+            // The SQL group's agent resource is not the cluster's virtual client.
+            Assert.DoesNotContain("Resource information", output[0]);
+            Assert.Contains("Group Name : VC1", output[2]);
+            Assert.Contains("Resource Name : Contoso Garladex Backup Agent resource for STANDIN-CLU", output[2]);
+            Assert.DoesNotContain("error:", string.Concat(output));
         }
 
         [Fact]
