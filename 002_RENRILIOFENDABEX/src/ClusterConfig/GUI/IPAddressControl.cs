@@ -39,7 +39,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 field.TextAlign = HorizontalAlignment.Center;
                 field.TabStop = (i == 0);
                 field.KeyPress += new KeyPressEventHandler(Field_KeyPress);
-                field.KeyDown += new KeyEventHandler(Field_KeyDown);
                 field.TextChanged += new EventHandler(Field_TextChanged);
                 fields[i] = field;
                 this.Controls.Add(field);
@@ -235,12 +234,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             }
         }
 
-        protected override void OnEnabledChanged(EventArgs e)
-        {
-            base.OnEnabledChanged(e);
-            this.BackColor = this.Enabled ? SystemColors.Window : SystemColors.Control;
-        }
-
         /// <summary>
         /// A field's height plus the border.
         /// </summary>
@@ -259,14 +252,14 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         }
 
         /// <summary>
-        /// Only digits are typed into a field; a dot or a space moves on to the next field.
+        /// Only digits are typed into a field; a dot moves on to the next field.
         /// </summary>
         private void Field_KeyPress(object sender, KeyPressEventArgs e)
         {
             TextBox field = (TextBox)sender;
             int index = Array.IndexOf(fields, field);
 
-            if (e.KeyChar == '.' || e.KeyChar == ' ')
+            if (e.KeyChar == '.')
             {
                 e.Handled = true;
                 if (field.Text.Length > 0 && field.SelectionLength == 0 && index < FieldCount - 1)
@@ -282,50 +275,10 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         }
 
         /// <summary>
-        /// Backspace in an empty field and the arrow keys at a field's edge move to the
-        /// neighbouring field.
-        /// </summary>
-        private void Field_KeyDown(object sender, KeyEventArgs e)
-        {
-            TextBox field = (TextBox)sender;
-            int index = Array.IndexOf(fields, field);
-
-            if (index > 0 && field.SelectionStart == 0 && field.SelectionLength == 0 &&
-                (e.KeyCode == Keys.Left || (e.KeyCode == Keys.Back && field.Text.Length == 0)))
-            {
-                fields[index - 1].Focus();
-                fields[index - 1].SelectionStart = fields[index - 1].Text.Length;
-                e.Handled = true;
-            }
-            else if (index < FieldCount - 1 && e.KeyCode == Keys.Right && field.SelectionStart == field.Text.Length)
-            {
-                fields[index + 1].Focus();
-                fields[index + 1].SelectionStart = 0;
-                e.Handled = true;
-            }
-        }
-
-        /// <summary>
-        /// A number over 255 becomes 255; a field typed full moves the cursor on to the next one.
+        /// Raises IPAddressChangedEvent.
         /// </summary>
         private void Field_TextChanged(object sender, EventArgs e)
         {
-            TextBox field = (TextBox)sender;
-            int index = Array.IndexOf(fields, field);
-            int value;
-
-            if (int.TryParse(field.Text, out value) && value > byte.MaxValue)
-            {
-                field.Text = byte.MaxValue.ToString();
-                return;
-            }
-
-            if (field.Focused && field.Text.Length == field.MaxLength && index < FieldCount - 1)
-            {
-                fields[index + 1].Focus();
-                fields[index + 1].SelectAll();
-            }
-
             if (IPAddressChangedEvent != null)
             {
                 IPAddressChangedEvent(this, new IPAddressChangedEventArgs());

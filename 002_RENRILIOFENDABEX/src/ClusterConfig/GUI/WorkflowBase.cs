@@ -837,19 +837,23 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         /// </summary>
         private static string RegistrationNote(string code)
         {
-            switch (code)
+            if (code == ClusterConstants.AvagentClientNotRegisteredAsCIDErrorCode)
             {
-                case "MCS#103":
-                    return Properties.Resources.Warn_Note_Not_Registered;
-                case "MCS#110":
-                    return Properties.Resources.Warn_Already_Registered;
-                case "MCS#112":
-                    return Properties.Resources.Warn_Note_Domain_NotExists;
-                case "MCS#114":
-                    return Properties.Resources.Warn_Note_Not_Registered_Present_In_Gsan;
-                default:
-                    return Properties.Resources.Warn_Note_Already_Registered_Diff_Domain;
+                return Properties.Resources.Warn_Note_Not_Registered;
             }
+            if (code == ClusterConstants.AvagentReregisterErrorCode)
+            {
+                return Properties.Resources.Warn_Already_Registered;
+            }
+            if (code == ClusterConstants.AvagentInvalidDomainErrorCode)
+            {
+                return Properties.Resources.Warn_Note_Domain_NotExists;
+            }
+            if (code == ClusterConstants.AvagentMcsAndGsanErrorCode)
+            {
+                return Properties.Resources.Warn_Note_Not_Registered_Present_In_Gsan;
+            }
+            return Properties.Resources.Warn_Note_Already_Registered_Diff_Domain;
         }
 
         /// <summary>
