@@ -14,11 +14,15 @@ namespace RENRILIO.Tests.Wizard
     [Collection("Wizard")]
     public class PageCheckTests
     {
-        private static string Error(ClusterConfigWizard wizard, string provider, string control)
+        private static ErrorProvider Provider(ClusterConfigWizard wizard, string provider)
         {
             WizardPageBase page = wizard.ActivePage;
-            ErrorProvider errors = (ErrorProvider)page.GetType().GetField(provider, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
-            return errors.GetError(page.Controls.Find(control, true).Single());
+            return (ErrorProvider)page.GetType().GetField(provider, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+        }
+
+        private static string Error(ClusterConfigWizard wizard, string provider, string control)
+        {
+            return Provider(wizard, provider).GetError(wizard.ActivePage.Controls.Find(control, true).Single());
         }
 
         [Fact]
@@ -65,6 +69,9 @@ namespace RENRILIO.Tests.Wizard
                 Assert.IsType<WizardPageServerSettings>(wizard.Page);
                 Assert.Equal(new[] { Resources.Invalid_Fields_dlg_Msg }, wizard.Messages);
                 Assert.Equal(Resources.Invalid_PortNumber, wizard.Ui(w => Error(w, "errorProviderPortNumber", "textBoxPort")));
+                // The mark can be seen: neither transparent nor the colour of the page behind it.
+                System.Drawing.Color mark = wizard.Ui(w => Provider(w, "errorProviderPortNumber").Icon.ToBitmap().GetPixel(8, 8));
+                Assert.True(mark.A != 0 && mark.ToArgb() != wizard.Ui(w => w.ActivePage.BackColor).ToArgb(), mark.ToString());
 
                 wizard.With<TextBox>("textBoxPort", box => box.Text = "28001");
                 wizard.PressNextChecked();
