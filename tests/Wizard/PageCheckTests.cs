@@ -8,7 +8,7 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// The checks that keep the user on a page (JOBS J8, J13), as the code makes them outside its
+    /// The checks that keep the user on a page (JOBS J8, J12, J13), as the code makes them outside its
     /// test mode: the wizard is walked on its sample data and the page is left checked.
     /// </summary>
     [Collection("Wizard")]
@@ -76,6 +76,38 @@ namespace RENRILIO.Tests.Wizard
                 wizard.With<TextBox>("textBoxPort", box => box.Text = "28001");
                 wizard.PressNextChecked();
                 Assert.IsType<WizardPageClientSettings>(wizard.Page);
+            }
+        }
+
+        [Fact]
+        public void TheServiceAccountPageKeepsAWrongPasswordAndHandsOnAnAccountTheDomainKnows()
+        {
+            // The domain's accounts are those of the stand-in state.
+            new StandInRun();
+            using (WizardDriver wizard = new WizardDriver("--use_test_wizard_data", "--use_test_wizard_os=10.0"))
+            {
+                wizard.ChoosePlugIn("ExchangeDAG");
+                while (!(wizard.Page is WizardPageUserSettings))
+                {
+                    if (wizard.Page is WizardPageVirtualClientSettings)
+                    {
+                        wizard.With<IPAddressControl>("ipAddressCtrlAgentIP", box => box.Text = "127.0.0.50");
+                    }
+                    wizard.Press("Next");
+                }
+                wizard.With<RadioButton>("radioButtonThisAccount", button => button.Checked = true);
+                wizard.With<TextBox>("textBoxAccountName", box => box.Text = @"STANDIN\backupuser");
+                wizard.With<TextBox>("textBoxPassword", box => box.Text = "wrong-password");
+                wizard.PressNextChecked();
+
+                Assert.IsType<WizardPageUserSettings>(wizard.Page);
+                Assert.Equal(Resources.Service_AccountNamePassword_Invalid, wizard.Ui(w => Error(w, "errorProviderAccountName", "textBoxAccountName")));
+
+                wizard.With<TextBox>("textBoxPassword", box => box.Text = "Stand-in-Backup1");
+                wizard.PressNextChecked();
+                Assert.IsType<WizardPageServerSettings>(wizard.Page);
+                Assert.Equal(@"STANDIN\backupuser", wizard.Data.CurrentPlugIn.VirtualClientSettings.ServiceStartName);
+                Assert.Equal("Stand-in-Backup1", wizard.Data.CurrentPlugIn.VirtualClientSettings.ServicePassword);
             }
         }
     }

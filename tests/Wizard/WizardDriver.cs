@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using RENRILIO.FENDABEX.ClusterConfig.GUI;
@@ -49,6 +50,12 @@ namespace RENRILIO.Tests.Wizard
                 try
                 {
                     Application.Idle += onIdle;
+                    // Mono's WindowsFormsSynchronizationContext posts (a BackgroundWorker's end, say)
+                    // through one control, made on the first thread that used it: this run's own.
+                    RuntimeHelpers.RunClassConstructor(typeof(WindowsFormsSynchronizationContext).TypeHandle);
+                    Control poster = new Control();
+                    poster.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, poster);
                     typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
                 }
                 catch (Exception e)
