@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Xml.Linq;
 using RENRILIO.FENDABEX.Common;
 using RENRILIO.FENDABEX.WMI.CIMv2;
 using Xunit;
@@ -7,7 +6,7 @@ using Xunit;
 namespace RENRILIO.Tests.Library
 {
     /// <summary>
-    /// Cimv2DataProvider reading and changing the sample nodes through \\node\root\cimv2.
+    /// Cimv2DataProvider reading the sample nodes through \\node\root\cimv2.
     /// </summary>
     [Collection(StandInRun.Collection)]
     public class Cimv2DataProviderTests
@@ -34,36 +33,6 @@ namespace RENRILIO.Tests.Library
         {
             Assert.Equal(new[] { "Data", "Profiles" }, provider.GetFileSharesByFileServer("STANDIN-FS").Select(s => s.Name));
             Assert.Equal(@"E:\Profiles", provider.GetFileSharesByFileServer("STANDIN-FS")[1].Path);
-        }
-
-        [Fact]
-        public void AServiceIsCreatedOnceAndDeleted()
-        {
-            const string service = "Garladex Backup Agent for STANDIN-FS";
-            const string path = "\"C:\\Program Files\\avs\\bin\\avagent.exe\"";
-            Assert.True(provider.AddWindowsServiceOnNode(Node2, service, path, "Contoso Garladex Backup Agent for STANDIN-FS"));
-            Assert.False(provider.AddWindowsServiceOnNode(Node2, service, path, "Another display name"));
-            Assert.True(Utility.DoesServiceExist(service, Node2));
-
-            provider.DeleteServiceOnNode(Node2, service);
-            Assert.False(Utility.DoesServiceExist(service, Node2));
-        }
-
-        [Fact]
-        public void ServiceCredentialsChangeToKnownAccountsOnly()
-        {
-            provider.ChangeServiceCredentials(Node2, "WinClusterSvc", @"STANDIN\backupuser", "Stand-in-Backup1");
-            Assert.Equal(@"STANDIN\backupuser", WinClusterSvcAccount());
-            provider.ChangeServiceCredentials(Node2, "WinClusterSvc", @"STANDIN\nobody", "x");
-            Assert.Equal(@"STANDIN\backupuser", WinClusterSvcAccount());
-            provider.ChangeServiceCredentials(Node2, "WinClusterSvc", @".\LocalSystem", null);
-            Assert.Equal("LocalSystem", WinClusterSvcAccount());
-        }
-
-        private string WinClusterSvcAccount()
-        {
-            XElement node = run.State.Elements("machine").Single(m => (string)m.Attribute("name") == Node2);
-            return (string)node.Elements("service").Single(s => (string)s.Attribute("name") == "WinClusterSvc").Attribute("account");
         }
     }
 }

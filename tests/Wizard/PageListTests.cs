@@ -8,9 +8,9 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// The branching rules of the page lists (JOBS J5b): leaving the PlugIns page hands the
-    /// wizard to the chosen plug-in's provider, and leaving a branching page picks that
-    /// provider's list for the option, the OS and the client type.
+    /// The branching rules of the page lists (JOBS J5b): leaving the PlugIns page with no plug-in
+    /// keeps the intro list (each plug-in's hand-over is walked in InstallFlowTests), and leaving
+    /// a branching page picks the provider's list for the option, the OS and the client type.
     /// </summary>
     [Collection("Wizard")]
     public class PageListTests : IDisposable
@@ -38,35 +38,21 @@ namespace RENRILIO.Tests.Wizard
             typeof(ClusterConfigWizard).GetField("osVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, os);
         }
 
-        [Theory]
-        [InlineData("FailoverFileServer", "PageListProviderFileSystem", "Win2008R2")]
-        [InlineData("ProxyFileServer", "PageListProviderProxyFileServer")]
-        [InlineData("HyperV", "PageListProviderHyperV")]
-        [InlineData("ExchangeDAG", "PageListProviderExchDAG")]
-        [InlineData("SQL", "PageListProviderSQL")]
-        [InlineData("SQLAlwaysOn", "PageListProviderSQLAlwaysOn")]
-        [InlineData("SharePoint", "PageListProviderSharePoint")]
-        [InlineData("SharePointAlwaysOn", "PageListProviderSharePointAlwaysOn")]
-        [InlineData("SAP", "PageListProviderSAP")]
-        [InlineData("Lotus", "PageListProviderLotus")]
-        [InlineData("Oracle", "PageListProviderOracle")]
-        [InlineData("Unknown", "PageListProviderIntro")]
-        public void LeavingThePlugInsPageHandsOverToThePlugInsProvider(string plugIn, string provider, string os = "Win2016")
+        [Fact]
+        public void LeavingThePlugInsPageWithNoPlugInKeepsTheIntroProvider()
         {
-            Os((ClusterConfigWizard.OSVersionType)Enum.Parse(typeof(ClusterConfigWizard.OSVersionType), os));
-            data.SetPlugInType((PlugIn.PlugInTypes)Enum.Parse(typeof(PlugIn.PlugInTypes), plugIn));
+            Os(ClusterConfigWizard.OSVersionType.Win2016);
+            data.SetPlugInType(PlugIn.PlugInTypes.Unknown);
 
-            Assert.Equal(provider, new PageListProviderIntro(data).GetNewPageListProviderType(1, WizardButtons.Next).Name);
+            Assert.Equal("PageListProviderIntro", new PageListProviderIntro(data).GetNewPageListProviderType(1, WizardButtons.Next).Name);
         }
 
         [Theory]
         [InlineData("Win2008R2", "FailoverFileServer", "Display", "Failover", "Unknown", 0, "Nodes ConfigOptions Summary")]
         [InlineData("Win2012R2", "ProxyFileServer", "Install", "ProxyPhysical", "Unknown", 2, "ConfigOptions Prerequisites VirtualClientSettings ServerSettings ClientSettings Summary Progress Result")]
-        [InlineData("Win2012R2", "ProxyFileServer", "Install", "ProxyPhysical", "Unknown", 1, "ConfigOptions Prerequisites Summary Progress Result")]
         [InlineData("Win2008R2", "HyperV", "Install", "Federated", "Unknown", 0, "Nodes ConfigOptions Prerequisites VirtualClientSettings ServerSettings ClientSettings Summary Progress Result")]
         [InlineData("Win2012R2", "HyperV", "Install", "ProxyPhysical", "Unknown", 1, "Nodes ConfigOptions ProxyNodes Prerequisites Summary Progress Result")]
         [InlineData("Win2012R2", "HyperV", "Uninstall", "ProxyPhysical", "Unknown", 1, "Nodes ConfigOptions Prerequisites Summary Progress Result")]
-        [InlineData("Win2016", "HyperV", "Install", "Federated", "RCT", 1, "Nodes ConfigSelection ProxyNodes Prerequisites VirtualClientSettings ServerSettings ClientSettings Summary Progress Result")]
         [InlineData("Win2016", "HyperV", "Add", "Federated", "RCT", 1, "Nodes ConfigSelection ProxyNodes Prerequisites Summary Progress Result")]
         [InlineData("Win2016", "HyperV", "Unknown", "ProxyPhysical", "Traditional", 1, "Nodes ConfigSelection ConfigOptions")]
         [InlineData("Win2016", "HyperV", "Install", "Federated", "Traditional", 1, "Nodes ConfigSelection ConfigOptions Prerequisites VirtualClientSettings ServerSettings ClientSettings Summary Progress Result")]

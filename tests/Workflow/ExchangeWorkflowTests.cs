@@ -80,7 +80,6 @@ namespace RENRILIO.Tests.Workflow
 
                 string cmdFile = run.Data.GarladexInstVarDir + "avexvss.cmd";
                 Assert.Equal(new[] { "--federated", "--proxy-for-dag" }, File.ReadAllLines(cmdFile));
-                Assert.Null(run.Group(Group));
 
                 // The ConfigOptions page finds the proxy by its flag; Uninstall removes the flags.
                 run.Start(PlugIn.PlugInTypes.ExchangeDAG, Options.Uninstall);

@@ -49,6 +49,7 @@ namespace RENRILIO.Tests.Workflow
                 foreach (string node in new[] { run.Local, "STANDIN-NODE2" })
                 {
                     Assert.Equal(WizardRun.Account, (string)run.Service(node, "WinClusterSvc").Attribute("account"));
+                    Assert.Equal(new[] { "SeServiceLogonRight" }, run.Rights(node));
                     Assert.Equal("Running", (string)run.Service(node, "WinClusterSvc").Attribute("state"));
                     Assert.NotNull(run.Service(node, Service));
                 }

@@ -30,6 +30,8 @@ namespace RENRILIO.Tests.Workflow
                 Assert.Equal(new[] { "--proxy", "", "", "--multi-proxy=" + run.Local + ", STANDIN-NODE2", "--change-csv-ownership", "--target-rct-server=\"\"" },
                     File.ReadAllLines(cmdFile));
                 Assert.Equal(WizardRun.Account, (string)run.Service(run.Local, "WinClusterSvc").Attribute("account"));
+                Assert.Equal(new[] { "SeServiceLogonRight" }, run.Rights(run.Local));
+                Assert.Empty(run.Rights("STANDIN-NODE2"));
                 Assert.Equal("Running", (string)run.Service(run.Local, "WinClusterSvc").Attribute("state"));
                 Assert.Equal("LocalSystem", (string)run.Service("STANDIN-NODE2", "WinClusterSvc").Attribute("account"));
 

@@ -1,9 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using RENRILIO.FENDABEX.ClusterConfig.GUI;
 using RENRILIO.FENDABEX.PowerShell.FailOverClusters;
-using RENRILIO.FENDABEX.WMI.MSCluster;
 using Xunit;
 using Options = RENRILIO.FENDABEX.ClusterConfig.GUI.ClusterConfigWizard.ClusterConfigOptions;
 using Resources = RENRILIO.FENDABEX.ClusterConfig.GUI.Properties.Resources;
@@ -21,36 +22,25 @@ namespace RENRILIO.Tests.Workflow
         private const string Listener = "SQL Network Name (STANDIN-SPSQL)";
 
         /// <summary>
-        /// The SqlAlwaysonSettings page on a group and its first listener, then the ClientSettings
-        /// page's folders on install; on uninstall the page takes them from the group's agent.
+        /// The SqlAlwaysonSettings page left with Next on a group: the page takes the group's
+        /// first listener, addresses and nodes, names the agent's service and resource, and on
+        /// uninstall takes them and the folders from the group's agent. On install the
+        /// ClientSettings page then sets the folders.
         /// </summary>
-        private static AlwaysonClientSettings SelectGroup(WizardRun run, AlwaysonClientSettings settings, AvailabilityGroup group, string name, bool autoRegister = true)
+        private static AlwaysonClientSettings SelectGroup(WizardRun run, AlwaysonClientSettings settings, string group, bool autoRegister = true)
         {
-            settings.IpAddresses = group.IpAddresses;
-            settings.DnsNames = group.DnsNames;
-            if (run.Data.CurrentPlugInType == PlugIn.PlugInTypes.SQLAlwaysOn)
+            using (WizardPageSqlAlwaysonSettings page = new WizardPageSqlAlwaysonSettings())
             {
-                settings.ClusterGroupNetworkName = group.ResourceNetworkName;
-                settings.CurrentOwner = group.CurrentOwner;
+                typeof(ClusterConfigPageBase).GetField("wizardData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, run.Data);
+                page.SetDataToUIElements();
+                ((ComboBox)page.Controls.Find("clusterGroupsComboBox", true).Single()).SelectedItem = group;
+                ((CheckBox)page.Controls.Find("checkBoxAutoRegister", true).Single()).Checked = autoRegister;
+                page.SetUIElementsToData(new WizardEventArgs { GeneratingButton = WizardButtons.Next });
             }
-            settings.ClusterGroupName = name;
-            settings.SelectedGroupListener = group.Listeners[0];
-            settings.AutoRegisterClient = autoRegister;
-            settings.Nodes = group.NodeNames.ToArray();
-            settings.ServiceName = "Garladex Backup Agent for " + settings.SelectedGroupListener;
-            settings.ClusterGroupAgentResourceName = "Contoso Garladex Backup Agent resource for " + settings.ClusterGroupName;
             if (run.Data.ClusterConfigOption == Options.Install)
             {
                 settings.GarladexClusterVarDir = run.Folder("var");
                 settings.GarladexClusterSysDir = run.Folder("etc");
-            }
-            else
-            {
-                MSClusterGroupAgent agent = run.Data.CurrentClusterData.ClusterAgents.Single(a => a.ClusterGroup == settings.ClusterGroupName);
-                settings.ServiceName = agent.BackupAgentServiceName;
-                settings.ClusterGroupAgentResourceName = agent.ClusterAgentServiceResource;
-                settings.GarladexClusterVarDir = agent.GarladexClusterVarDir;
-                settings.GarladexClusterSysDir = agent.GarladexClusterSysDir;
             }
             run.Data.GarladexServerSettings.GarladexSysDir = settings.GarladexClusterSysDir;
             return settings;
@@ -62,7 +52,7 @@ namespace RENRILIO.Tests.Workflow
             using (WizardRun run = new WizardRun())
             {
                 run.Start(PlugIn.PlugInTypes.SQL, Options.Install);
-                AlwaysonClientSettings settings = SelectGroup(run, run.Data.CurrentPlugIn.SqlClientSettings, run.Data.CurrentClusterData.SqlGroups.Single(g => g.Name == SqlGroup), SqlGroup);
+                AlwaysonClientSettings settings = SelectGroup(run, run.Data.CurrentPlugIn.SqlClientSettings, SqlGroup);
                 Assert.True(run.Commit());
 
                 XElement agent = run.Resource("Contoso Garladex Backup Agent resource for " + SqlGroup);
@@ -76,7 +66,7 @@ namespace RENRILIO.Tests.Workflow
                 Assert.True(run.Data.CurrentClusterData.SqlGroups.Single(g => g.Name == SqlGroup).IsInstalled);
 
                 run.Start(PlugIn.PlugInTypes.SQL, Options.Uninstall);
-                SelectGroup(run, run.Data.CurrentPlugIn.SqlClientSettings, run.Data.CurrentClusterData.SqlGroups.Single(g => g.Name == SqlGroup), SqlGroup);
+                SelectGroup(run, run.Data.CurrentPlugIn.SqlClientSettings, SqlGroup);
                 Assert.True(run.Commit());
 
                 Assert.Null(run.Resource("Contoso Garladex Backup Agent resource for " + SqlGroup));
@@ -93,8 +83,7 @@ namespace RENRILIO.Tests.Workflow
             using (WizardRun run = new WizardRun())
             {
                 run.Start(PlugIn.PlugInTypes.SQLAlwaysOn, Options.Install);
-                AvailabilityGroup group = run.Data.CurrentClusterData.AvailabilityGroups.Single();
-                string var = SelectGroup(run, run.Data.CurrentPlugIn.AlwaysonClientSettings, group, group.ClusterGroup, false).GarladexClusterVarDir;
+                string var = SelectGroup(run, run.Data.CurrentPlugIn.AlwaysonClientSettings, "STANDIN-AG", false).GarladexClusterVarDir;
                 Assert.True(run.Commit());
 
                 XElement agent = run.Resource("Contoso Garladex Backup Agent resource for STANDIN-AG");
@@ -109,7 +98,7 @@ namespace RENRILIO.Tests.Workflow
                 Assert.NotNull(run.Client("STANDIN-AGL"));
 
                 run.Start(PlugIn.PlugInTypes.SQLAlwaysOn, Options.Uninstall);
-                SelectGroup(run, run.Data.CurrentPlugIn.AlwaysonClientSettings, run.Data.CurrentClusterData.AvailabilityGroups.Single(), "STANDIN-AG", false);
+                SelectGroup(run, run.Data.CurrentPlugIn.AlwaysonClientSettings, "STANDIN-AG", false);
                 Assert.True(run.Commit());
 
                 Assert.Null(run.Client("STANDIN-AGL"));
@@ -126,7 +115,7 @@ namespace RENRILIO.Tests.Workflow
             using (WizardRun run = new WizardRun())
             {
                 run.Start(PlugIn.PlugInTypes.SharePoint, Options.Install);
-                SelectGroup(run, run.Data.CurrentPlugIn.SharepointClientSettings, run.Data.CurrentClusterData.SharepointGroups.Single(g => g.Name == SqlGroup), SqlGroup);
+                SelectGroup(run, run.Data.CurrentPlugIn.SharepointClientSettings, SqlGroup);
                 Assert.True(run.Commit());
 
                 XElement agent = run.Resource("Contoso Garladex Backup Agent resource for " + SqlGroup);
@@ -135,7 +124,7 @@ namespace RENRILIO.Tests.Workflow
                 Assert.NotNull(run.Client("STANDIN-SPSQL"));
 
                 run.Start(PlugIn.PlugInTypes.SharePoint, Options.Uninstall);
-                SelectGroup(run, run.Data.CurrentPlugIn.SharepointClientSettings, run.Data.CurrentClusterData.SharepointGroups.Single(g => g.Name == SqlGroup), SqlGroup);
+                SelectGroup(run, run.Data.CurrentPlugIn.SharepointClientSettings, SqlGroup);
                 Assert.True(run.Commit());
 
                 Assert.Null(run.Resource("Contoso Garladex Backup Agent resource for " + SqlGroup));

@@ -121,6 +121,14 @@ namespace RENRILIO.Tests.Workflow
             return Machine(machine).Elements("service").SingleOrDefault(s => (string)s.Attribute("name") == name);
         }
 
+        /// <summary>
+        /// The rights the sample's account holds on a machine.
+        /// </summary>
+        internal string[] Rights(string machine)
+        {
+            return Machine(machine).Elements("right").Where(r => (string)r.Attribute("account") == Account).Select(r => (string)r.Attribute("name")).ToArray();
+        }
+
         internal XElement Group(string name)
         {
             return State.Element("cluster").Elements("group").SingleOrDefault(g => (string)g.Attribute("name") == name);
