@@ -53,8 +53,8 @@ namespace WindowsStandIn
                 XElement cluster = ClusterOf(call, "Cluster");
                 return cluster == null ? None : new[] { Item("VMHostCluster", cluster, cluster.Attr("name"), "ClusterName", cluster.Attr("name"), "SharedStoragePath", cluster.Attr("sharedStoragePath") ?? string.Empty) };
             });
-            Define("Get-ClusterNode", "Name Cluster", call => Select(call, "node", NodeObject));
-            Define("Get-ClusterNetwork", "Name Cluster", call => Select(call, "network", network =>
+            Define("Get-ClusterNode", "Cluster", call => Select(call, "node", NodeObject));
+            Define("Get-ClusterNetwork", "Cluster", call => Select(call, "network", network =>
             {
                 string first = network.List("ipv4").FirstOrDefault() ?? "/";
                 return Item("ClusterNetwork", network, network.Attr("name"), "State", network.Attr("state"), "Role", network.Attr("role"),

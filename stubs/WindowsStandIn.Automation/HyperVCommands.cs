@@ -167,7 +167,7 @@ namespace WindowsStandIn
                 return None;
             });
 
-            Define("Add-VMToCluster Add-ClusterVirtualMachineRole", "VMId* Name Cluster", call =>
+            Define("Add-VMToCluster", "VMId* Name Cluster", call =>
             {
                 XElement cluster = ClusterOf(call, "Cluster");
                 if (cluster == null)

@@ -53,7 +53,6 @@ namespace System.Management.Automation
 
         public object BaseObject { get; }
         public PSMemberInfoCollection<PSPropertyInfo> Properties { get { return properties; } }
-        public PSMemberInfoCollection<PSPropertyInfo> Members { get { return properties; } }
 
         /// <summary>
         /// Adds a property, as the command that returns the object sets it.

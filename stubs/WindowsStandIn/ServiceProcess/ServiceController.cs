@@ -69,8 +69,6 @@ namespace System.ServiceProcess
             StandInState.StopService(StandInState.Machine(MachineName), Service());
         }
 
-        public void Refresh() { }
-
         /// <summary>
         /// The stand-in's services change state at once, so a status not reached now is not
         /// reached within the timeout either.
