@@ -6,8 +6,8 @@ namespace RENRILIO.Tests
 {
     /// <summary>
     /// A run on a fresh copy of a sample stand-in state (stubs/state/cluster.xml, or another file
-    /// beside it) in a folder of its own, named in WINDOWS_STANDIN_STATE. The tests that use it share one collection, so
-    /// that one of them runs at a time.
+    /// beside it) in a folder of its own, named in WINDOWS_STANDIN_STATE. The tests that use it
+    /// share one collection, so that one of them runs at a time.
     /// </summary>
     internal sealed class StandInRun
     {

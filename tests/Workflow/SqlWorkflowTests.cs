@@ -29,6 +29,8 @@ namespace RENRILIO.Tests.Workflow
         /// </summary>
         private static AlwaysonClientSettings SelectGroup(WizardRun run, AlwaysonClientSettings settings, string group, bool autoRegister = true)
         {
+            // Disposed at once: under Mono a page left on a test's thread can hang the wizard's
+            // later runs in this process.
             using (WizardPageSqlAlwaysonSettings page = new WizardPageSqlAlwaysonSettings())
             {
                 typeof(ClusterConfigPageBase).GetField("wizardData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, run.Data);
