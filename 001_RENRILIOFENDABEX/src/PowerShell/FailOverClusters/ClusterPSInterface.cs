@@ -161,6 +161,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
             RunspaceConfiguration rcConfig = RunspaceConfiguration.Create();
             Runspace remoteRunSpace = RunspaceFactory.CreateRunspace(rcConfig);
             remoteRunSpace.Open();
+            try
+            {
             Pipeline clusterPipeline = remoteRunSpace.CreatePipeline();
 
             Command getClusterCommand = new Command("Get-VMHostCluster");
@@ -216,6 +218,11 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 }
             }
             return found;
+            }
+            finally
+            {
+                remoteRunSpace.Dispose();
+            }
         }
 
         public bool CreateClusterResource(string clusterName, string resourcename, string resourceType, string groupName)
@@ -312,6 +319,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                         {
                             Common.Logging.LogCreate().Error(string.Format("New-VMGroup failed with {0}.", errors[i].ToString()));
                         }
+                        result = false;
                     }
                 }
 
@@ -321,6 +329,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Common.Logging.LogCreate().Error(String.Format("Exception in New-VMGroup {0}.", ex.Message));
                 result = false;
             }
+            runspace.Dispose();
             Console.WriteLine("Exit New-VMGroup");
             return result;
 
@@ -338,12 +347,15 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 pipeline1.Commands.AddScript(input.ToString());
                 Console.WriteLine(input.ToString());
                 pipeline1.Invoke();
+                result = CheckForErrors(pipeline1);
             }
             catch (Exception ex)
             {
                 Common.Logging.LogCreate().Error(String.Format("Exception in Add-VMGroupMember {0}.", ex.Message));
                 result = false;
             }
+            pipeline1.Dispose();
+            runspace.Dispose();
             Console.WriteLine("exit Add-VMGroupMember");
             return result;
         }
@@ -377,6 +389,9 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Common.Logging.LogCreate().Error(String.Format("Exception in Remove-VMGroupMember {0}.", ex.Message));
                 result = false;
             }
+            pipeline1.Dispose();
+            pipeline2.Dispose();
+            runspace.Dispose();
             Console.WriteLine("exit Remove-VMGroupMember");
             return result;
         }
@@ -428,6 +443,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Common.Logging.LogCreate().Error(String.Format("Exception in Remove-VMGroup {0}.", ex.Message));
                 result = false;
             }
+            pipeline1.Dispose();
+            runspace.Dispose();
             Console.WriteLine("exit Remove-VMGroup");
             return result;
         }
@@ -456,6 +473,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                         {
                             Common.Logging.LogCreate().Error(string.Format("Get-VHD failed with {0}.", errors[i].ToString()));
                         }
+                        result = false;
                     }
                     foreach (PSObject info in clusterInfo)
                     {
@@ -477,6 +495,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Common.Logging.LogCreate().Error(String.Format("Exception in Get-VHD {0}.", ex.Message));
                 result = false;
             }
+            runspace.Dispose();
             Console.WriteLine("Exit Get-VHD");
             return result;
         }
@@ -511,6 +530,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Common.Logging.LogCreate().Error(String.Format("Exception in GetVMGroup {0}.", ex.Message));
                 result = false;
             }
+            pipeline.Dispose();
+            runspace.Dispose();
             return result;
         }
 
