@@ -55,16 +55,15 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         }
 
         /// <summary>
-        /// Only the install flag and the listener are reset. CurrentOwner and AvailatilityGroupName
-        /// keep their values across Clear.
+        /// The install flag, the listener, CurrentOwner and AvailatilityGroupName are all reset.
         /// </summary>
         internal override void Clear()
         {
             base.Clear();
             AvailabilityForInstall = false;
             SelectedGroupListener = ClusterConstants.NotAvailableStringConst;
-            // This repeats the listener reset above.
-            SelectedGroupListener = ClusterConstants.NotAvailableStringConst;
+            CurrentOwner = ClusterConstants.NotAvailableStringConst;
+            AvailatilityGroupName = ClusterConstants.NotAvailableStringConst;
         }
         
         private bool availabilityForInstall = false;
