@@ -422,11 +422,11 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
             // Runs after currentPlugInType is set and DetermineClusterStorageType has run, so the
             // plug-in reads its settings against the new type and storage. On failure
-            // currentPlugInType keeps the new type rather than returning to Unknown, because the
-            // rollback near the end of this method is skipped.
+            // currentPlugInType returns to Unknown so that selecting the same type again retries.
             if (!currentPlugIn.RetrieveClientSettings(CurrentClusterData, GarladexServerSettings.DefaultGarladexClusterVarDir))
             {
                 Program.Logger.Error("Unable to retrieve the required settings for '" + currentPlugIn.ShortNameUI + "'.");
+                currentPlugInType = PlugIn.PlugInTypes.Unknown;
                 return false;
             }
 
