@@ -103,6 +103,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI {
       this.wizardData = wizardData;
       this.wizardButtons = buttons;
       // The designer texts are captured here so that Load can write them back to the buttons.
+      this.restartButtonText = this.ButtonRestart.Text;
       this.commitButtonText = this.ButtonCommit.Text;
       this.cancelButtonText = this.ButtonCancel.Text;
 
@@ -1085,7 +1086,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI {
     /// <param name="currPageIndex"> The current page index.</param>
     /// <param name="generatingButton"> A <see cref="WizardButtons"/> value.</param>
     protected int GetNextPageIndex(int currPageIndex, WizardButtons generatingButton) {
-      int index = 0;
       int activePage = GetActiveIndex();
 
       switch (generatingButton) {
@@ -1122,7 +1122,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI {
           break;
       } // switch
 
-      return index;
+      return activePage;
     } // GetNextPageIndex()
 
     /// <summary>
