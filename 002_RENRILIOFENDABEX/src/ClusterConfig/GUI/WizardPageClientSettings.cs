@@ -1162,11 +1162,12 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                         directoryInfo.ToString(), driveInfo.Name.TrimEnd('\\'), WizardData.CurrentPlugIn.SharepointClientSettings.SharedVolume.TrimEnd('\\')));
 
                     // The drive name loses its trailing backslash but SharedVolume is used as
-                    // stored, and the prefix test below is case-sensitive.
-                    isValid = driveInfo.Name.TrimEnd('\\') == WizardData.CurrentPlugIn.SharepointClientSettings.SharedVolume;
+                    // stored, and both tests ignore case.
+                    isValid = string.Equals(driveInfo.Name.TrimEnd('\\'), WizardData.CurrentPlugIn.SharepointClientSettings.SharedVolume, StringComparison.OrdinalIgnoreCase);
 
                     if (!isValid && !directoryInfo.ToString().StartsWith(
-                        (WizardData.CurrentPlugIn.SharepointClientSettings.SharedVolume)))
+                        (WizardData.CurrentPlugIn.SharepointClientSettings.SharedVolume),
+                        StringComparison.CurrentCultureIgnoreCase))
                     {
                         errorProviderMsg = Resources.Wizard_ServerSettings_errorProviderMsg_NotOnShare;
                     }
