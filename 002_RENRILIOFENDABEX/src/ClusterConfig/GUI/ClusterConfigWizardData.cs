@@ -499,11 +499,12 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                             {
                                 ClusterNode preloadedClusterNode = clusterNode;
                                 int currProxyIndex = 0;
-                                // currProxyIndex restarts at 0 for every node, so each non-local
-                                // match gets index 1. For example, with a local node A and proxies
-                                // B and C, A gets 0 and both B and C get 1, not 1 and 2.
+                                // currProxyIndex counts the non-local names of the list, so with a
+                                // local node A and proxies B and C, A gets 0, B 1 and C 2.
                                 foreach (string proxyName in proxyNodeNames)
                                 {
+                                    if (!proxyName.ToUpper().Trim().Equals(localNodeName.ToUpper().Trim()))
+                                        currProxyIndex += 1;
                                     // Names are compared after trimming and upper-casing, so
                                     // "node1 " and "NODE1" refer to the same node.
                                     if (proxyName.ToUpper().Trim().Equals(preloadedClusterNode.Name.ToUpper().Trim()))
@@ -515,7 +516,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                                         else
                                         {
                                             // The defined index from .cmd is for the local node as '0' and then all other proxy nodes after. The index will start at 1.
-                                            currProxyIndex += 1;
                                             preloadedClusterNode.PreferredProxyIndex = currProxyIndex;
                                         }
                                     }

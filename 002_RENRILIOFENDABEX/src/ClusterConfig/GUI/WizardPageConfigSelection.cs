@@ -191,9 +191,11 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                     preferred_index = 0;
 					foreach (String proxy_node in nodeList)
 					{
-						// Names match case-insensitively after trimming. preferred_index restarts
-						// at zero for each cluster node, so a non-local node listed once gets 1;
-						// each repeat of its name in the list raises it by one.
+                        if (!proxy_node.ToUpper().Trim().Equals(WizardData.LocalNodeName.ToUpper().Trim()))
+                            preferred_index++;
+						// Names match case-insensitively after trimming. A non-local node gets
+						// its position among the non-local entries of the list; if its name
+						// repeats, the last position is kept.
 						if (proxy_node.ToUpper().Trim().Equals(node.Name.ToUpper().Trim()))
 						{
                             // The local node is always index 0, however often or wherever it
@@ -204,7 +206,6 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                             }
                             else
                             {
-                                preferred_index++;
                                 node.PreferredProxyIndex = preferred_index;
                             }
 						}
