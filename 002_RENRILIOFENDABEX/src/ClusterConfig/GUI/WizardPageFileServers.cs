@@ -102,7 +102,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         // that name is not changed.
         string nameToStore = GetMostSpecifcClusterFilerServerShareName(newClusterServers);
 
-        if(ClusterConfigWizardData.IsStringUninitialized(nameToStore))
+        if(!ClusterConfigWizardData.IsStringUninitialized(nameToStore))
         {
           wizardData.CurrentClusterData.MostSpecificClusterServerShareName = nameToStore;
         }
@@ -278,10 +278,14 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
           }
           else
           {
-            // The Tag set in PopulateServerShareTreeCtrl is cast back, so the result holds the
-            // same server objects, not copies. For the placeholder node this is null, and it has
-            // no child nodes.
-            clusterServer = (ClusterFileServer)(server.Tag);
+            // The server of the Tag set in PopulateServerShareTreeCtrl is copied without its
+            // shares, so only the checked ones are added below. For the placeholder node the Tag
+            // is null, and it has no child nodes.
+            ClusterFileServer source = (ClusterFileServer)(server.Tag);
+            if (source != null)
+            {
+              clusterServer = new ClusterFileServer { Name = source.Name, DnsName = source.DnsName, OwnerNode = source.OwnerNode, Type = source.Type, Shares = new List<FileShare>() };
+            }
           }
 
           foreach (TreeNode share in server.Nodes)
