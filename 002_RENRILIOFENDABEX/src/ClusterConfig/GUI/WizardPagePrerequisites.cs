@@ -557,9 +557,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                         errorProviderClusterHelperService.SetError(this.labelPrereq8, Resources.Requirement_Has_Been_Met);
                     }
 
-                    // This runs for every option except Uninstall, so both Install and Add are
-                    // checked.
-                    if (WizardData.CurrentPlugInType == PlugIn.PlugInTypes.HyperV && WizardData.ClusterConfigOption != ClusterConfigWizard.ClusterConfigOptions.Uninstall)
+                    // Install only, matching the labels that DisplayAppropriatePrerquisites shows
+                    // for a Hyper-V proxy.
+                    if (WizardData.CurrentPlugInType == PlugIn.PlugInTypes.HyperV && WizardData.ClusterConfigOption == ClusterConfigWizard.ClusterConfigOptions.Install)
                     {
                         // For Hyper-V on a proxy node, label 7 becomes the primary-proxy item. If
                         // the storage type is SMB, the SMB text set further down replaces this
