@@ -289,9 +289,10 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         IsMultiproxyEnabled = true;
         ListView.SelectedListViewItemCollection selClusNodes = this.listViewPreferredNodes.SelectedItems;
         ClusterNode node;
-        // Buttons respond only to a selection in the focused list. The click handlers call Focus
-        // before re-evaluating so that this check sees the list the items were moved into.
-        if (this.listViewPreferredNodes.Focused && selClusNodes != null && selClusNodes.Count > 0)
+        // The primary check covers any selection in the proxy list, while Add responds only to a
+        // selection in the focused list. The click handlers call Focus before re-evaluating so that
+        // the Add check sees the list the items were moved into.
+        if (selClusNodes != null && selClusNodes.Count > 0)
         {
           foreach (ListViewItem listViewItem in selClusNodes)
           {
