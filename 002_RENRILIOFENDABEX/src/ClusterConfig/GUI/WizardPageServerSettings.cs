@@ -425,6 +425,10 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             bool isValid = false;
 
             int dotIdx = this.textBoxServerName.Text.IndexOf('.');
+            if (dotIdx < 0)
+            {
+                dotIdx = this.textBoxServerName.Text.Length;
+            }
 
             if (string.IsNullOrEmpty(this.textBoxServerName.Text) ||
                 dotIdx > ClusterConstants.Max_Server_FQDN_Length)
