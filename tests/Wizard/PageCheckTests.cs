@@ -108,6 +108,16 @@ namespace RENRILIO.Tests.Wizard
                 Assert.IsType<WizardPageServerSettings>(wizard.Page);
                 Assert.Equal(@"STANDIN\backupuser", wizard.Data.CurrentPlugIn.VirtualClientSettings.ServiceStartName);
                 Assert.Equal("Stand-in-Backup1", wizard.Data.CurrentPlugIn.VirtualClientSettings.ServicePassword);
+
+                // Back over both pages, the system account clicked on the way: each shows what was kept.
+                wizard.Press("Back");
+                wizard.With<RadioButton>("radioButtonLocalSystem", button => button.Checked = true);
+                wizard.Press("Back");
+                Assert.Equal("127.0.0.50", wizard.Ui(w => w.ActivePage.Controls.Find("ipAddressCtrlAgentIP", true).Single().Text));
+                wizard.Press("Next");
+                Assert.IsType<WizardPageUserSettings>(wizard.Page);
+                Assert.Equal(@"STANDIN\backupuser", wizard.Ui(w => w.ActivePage.Controls.Find("textBoxAccountName", true).Single().Text));
+                Assert.Equal("Stand-in-Backup1", wizard.Ui(w => w.ActivePage.Controls.Find("textBoxPassword", true).Single().Text));
             }
         }
     }

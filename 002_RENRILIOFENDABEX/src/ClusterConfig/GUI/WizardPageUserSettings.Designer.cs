@@ -205,13 +205,24 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
         private void radioButtonThisAccount_CheckedChanged(object sender, System.EventArgs e)
         {
-            this.textBoxAccountName.Text = string.Empty;
+            if (!this.radioButtonThisAccount.Checked)
+            {
+                return;
+            }
+            if (this.textBoxAccountName.Text.Equals(RENRILIO.FENDABEX.Common.ClusterConstants.SystemAccountName))
+            {
+                this.textBoxAccountName.Text = string.Empty;
+            }
             this.textBoxAccountName.Enabled = true;
             this.textBoxPassword.Enabled = true;
         }
 
         private void radioButtonLocalSystem_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (!this.radioButtonLocalSystem.Checked)
+            {
+                return;
+            }
             this.textBoxAccountName.Text = RENRILIO.FENDABEX.Common.ClusterConstants.SystemAccountName;
             this.textBoxAccountName.Enabled = false;
             this.textBoxPassword.Text = string.Empty;
