@@ -222,7 +222,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             {
                 // IPv4 support requires IPv4 to be parsed and shown
                 this.ipAddressCtrlAgentIP.Text = WizardData.CurrentPlugIn.VirtualClientSettings.BackupAgentIP;
-                this.ipAddressCtrlAgentIP.Text = ConvertIPZerosToBlanks(ipAddressCtrlAgentIP.GetAddressBytes());
+                this.ipAddressCtrlAgentIP.Text = new System.Net.IPAddress(ipAddressCtrlAgentIP.GetAddressBytes()).ToString();
                 ValidateAgentIP(true, false);
                 this.ipAddressCtrlAgentMask.Text = WizardData.CurrentPlugIn.VirtualClientSettings.BackupAgentMask;
                 ValidateNetworkMask();
