@@ -526,17 +526,17 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 // fit.
                 stringSize = TextRenderer.MeasureText(
                     g, longestStepText, this.boldStepFont, this.Size, textFormatFlags );
-                if ( stringSize.Width > stepTextSpace )
+                if ( stringSize.Width > stepTextSpace && tempFontSize > 0.25f )
                 {
                     // The size drops 0.25 pt per try, for example 8.25 → 8.0 → 7.75, until the
-                    // bold longest word is no wider than stepTextSpace.
+                    // bold longest word is no wider than stepTextSpace or the size is 0.25 pt.
                     const float step = 0.25f;
                     tempFontSize -= step;
 
                     this.boldStepFont = new Font( tempFontFamily, tempFontSize, FontStyle.Bold );
                     this.stepFont = new Font( tempFontFamily, tempFontSize, FontStyle.Regular );
                 }
-            } while ( stringSize.Width > stepTextSpace );
+            } while ( stringSize.Width > stepTextSpace && tempFontSize > 0.25f );
         }
         #endregion
 
