@@ -89,6 +89,7 @@ namespace RENRILIO.Tests.Workflow
                 Assert.Null(run.Service(run.Local, Service));
                 Assert.Null(run.Service("STANDIN-NODE2", Service));
                 Assert.Null(run.Client("STANDIN-FS"));
+                Assert.False(run.Data.CurrentClusterData.ClusterGroupServices.Single(s => s.Name == "STANDIN-FS").IsInstalled);
             }
         }
 

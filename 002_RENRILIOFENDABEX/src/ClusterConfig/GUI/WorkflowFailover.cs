@@ -259,6 +259,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
             }
             // Services are matched by a suffix of the configured service name, so a single service
             // name can mark several entries whose names it ends with.
+            if (bResult)
             foreach (ClusterGroupService service in WizardData.CurrentClusterData.ClusterGroupServices)
             {
                 ClusterGroupService clusterService = service;
