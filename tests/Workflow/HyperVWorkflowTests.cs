@@ -79,6 +79,23 @@ namespace RENRILIO.Tests.Workflow
         }
 
         [Fact]
+        public void RctInstallOnAProxyWithoutTheHelperServiceLeavesTheOtherProxyAlone()
+        {
+            using (WizardRun run = new WizardRun())
+            {
+                Rct(run, Options.Install, 0, 1);
+                run.VirtualClient(Group, Agent, "127.0.0.31");
+                XElement state = run.State;
+                state.Elements("machine").Single(m => (string)m.Attribute("name") == "STANDIN-NODE2").Elements("service").Single(s => (string)s.Attribute("name") == "WinClusterSvc").Remove();
+                state.Document.Save(run.Run.StatePath);
+                string before = File.ReadAllText(run.Run.StatePath);
+                Assert.False(run.Commit());
+
+                Assert.Equal(before, File.ReadAllText(run.Run.StatePath));
+            }
+        }
+
+        [Fact]
         public void TraditionalInstallRunsTheClientOnEveryNodeAndUninstallTakesItAway()
         {
             using (WizardRun run = new WizardRun())

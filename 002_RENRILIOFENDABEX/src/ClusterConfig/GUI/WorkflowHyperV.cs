@@ -119,9 +119,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                         Program.Logger.Error(statusText);
 
 
-                        // This cleanup runs before anything has been created, so for RCT it also
-                        // resets credentials and removes the cmd flags.
-                        InstallCleanup(InstallSteps.CreateClusterGroupAndNetworkResource,
+                        // This cleanup runs before anything has been created, so no install step
+                        // is passed and nothing is undone.
+                        InstallCleanup(default(InstallSteps),
                                        nodes.ToArray(), clustergroup_network_resourcename);
 
                         rc = false;
