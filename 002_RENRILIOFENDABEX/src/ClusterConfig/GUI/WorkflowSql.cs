@@ -362,7 +362,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         {
             // Test data returns true before any file is touched.
             Logging.LogCreate().Debug(System.Reflection.MethodBase.GetCurrentMethod().Name);
-            bool retVal = false;
+            bool retVal = true;
             string message = string.Empty;
 
             if ( ClusterConfigWizard.USE_TEST_DATA )
@@ -372,8 +372,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 Program.Logger.Debug(message);
                 return true;
             }
-            // The result reflects only the last attempted copy; skipped or failed destinations
-            // before it do not change it, and an empty or all-skipped list returns false.
+            // The result reflects only the last destination that was not skipped; one whose var
+            // directory cannot be created or whose copy fails gives false, and an empty or
+            // all-skipped list returns true.
             foreach (string dest in destList)
             {
                 // Do not copy over the cid.bin file that is from the node at which the cluster group is online.
@@ -407,6 +408,7 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                     message = string.Format(Properties.Resources.Warn_Var_Couldnot_BeCreated, destVar, dest, exc.Message);
                     UpdateStatusAndList(false, message);
                     Program.Logger.Warn(message);
+                    retVal = false;
                     continue;
                 }
 
