@@ -16,6 +16,7 @@ namespace RENRILIO.FENDABEX.Common
         /// LogCreate builds a new one.
         /// </summary>
         private static Logging logInst = null;
+        private static readonly object logLock = new object();
         private TextWriter fs = null;
         private TextWriter alternateFs = null;
         private bool debugFlag = false;
@@ -188,6 +189,8 @@ namespace RENRILIO.FENDABEX.Common
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static Logging LogCreate()
         {
+            lock (logLock)
+            {
             if (logInst == null)
             {
                 try
@@ -245,6 +248,7 @@ namespace RENRILIO.FENDABEX.Common
                 }
             }
             return logInst;
+            }
         }
 
         internal static void CloseLog()
