@@ -462,9 +462,9 @@ int CredUnPackAuthenticationBuffer(uint32_t flags, const void *authBuffer, uint3
 /* ---- advapi32 -------------------------------------------------------------------------- */
 
 /* Accepts exactly the state's accounts; the token is a number CloseHandle takes back. */
-int LogonUser(const char *userName, const char *domain, const char *password, int logonType, int logonProvider, int32_t *token)
+int LogonUser(const char *userName, const char *domain, const char *password, int logonType, int logonProvider, intptr_t *token)
 {
-    static int32_t last_token = 0x100;
+    static intptr_t last_token = 0x100;
     char *text = read_state();
     char *account = text && userName && password ? find_account(text, domain ? domain : "", userName, password) : NULL;
     *token = account ? (last_token += 4) : 0;
@@ -620,7 +620,7 @@ int32_t LsaFreeMemory(void *buffer)
 
 /* ---- kernel32, ole32, user32 ----------------------------------------------------------- */
 
-int CloseHandle(int32_t handle)
+int CloseHandle(intptr_t handle)
 {
     return 1;
 }

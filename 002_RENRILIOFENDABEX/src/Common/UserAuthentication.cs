@@ -64,7 +64,7 @@ namespace RENRILIO.FENDABEX.Common
                                          string lpszPassword,
                                          int dwLogonType,
                                          int dwLogonProvider,
-                                         out Int32 phToken);
+                                         out IntPtr phToken);
 
         /// <summary>
         /// Returns an NTSTATUS; zero means success, which AddPrivileges relies on.
@@ -155,7 +155,7 @@ namespace RENRILIO.FENDABEX.Common
         internal static extern int LsaFreeMemory(IntPtr Buffer);
 
         [DllImport("Kernel32.dll")]
-        private extern static Boolean CloseHandle(Int32 handle);
+        private extern static Boolean CloseHandle(IntPtr handle);
 
         /// <summary>
         /// Prompts for Windows credentials, validates them with LogonUser, configures the service
@@ -168,8 +168,8 @@ namespace RENRILIO.FENDABEX.Common
         {
             bool status = false;
 
-            // One shared length variable is passed by ref for user name, domain and password, so
-            // each call may change the limit the next one sees.
+            // User name, domain and password each get their own length variable passed by ref,
+            // starting from this size.
             int sizeofBuffer = 100;
             StringBuilder userName = new StringBuilder(sizeofBuffer);
             StringBuilder password = new StringBuilder(sizeofBuffer);
@@ -208,16 +208,19 @@ namespace RENRILIO.FENDABEX.Common
                 {
                     // Flag 1 asks for protected credentials to be unpacked into plain strings,
                     // limited to the 100 character buffers above.
+                    int userNameSize = sizeofBuffer;
+                    int domainSize = sizeofBuffer;
+                    int passwordSize = sizeofBuffer;
                     if ( CredUnPackAuthenticationBuffer(
                             1,  // == CRED_PACK_PROTECTED_CREDENTIALS
                             outCredBuffer,
                             outCredSize,
                             userName,
-                            ref sizeofBuffer,
+                            ref userNameSize,
                             domain,
-                            ref sizeofBuffer,
+                            ref domainSize,
                             password,
-                            ref sizeofBuffer))
+                            ref passwordSize))
                     {
                         String uName = userName.ToString();
                         String domainName = domain.ToString();
@@ -230,7 +233,7 @@ namespace RENRILIO.FENDABEX.Common
                             uName = uName.Substring(backSlashIndex + 1, uName.Length - backSlashIndex - 1);
                         }
 
-                        Int32 token;
+                        IntPtr token;
 
                         // Logon type 3 is a network logon with the default provider; it only
                         // checks the password and the token is closed right after use.
@@ -319,16 +322,19 @@ namespace RENRILIO.FENDABEX.Common
                         16   /* Auth package only */ ); //Flags
                 if (result == 0)
                 {
+                    int userNameSize = sizeofBuffer;
+                    int domainSize = sizeofBuffer;
+                    int passwordSize = sizeofBuffer;
                     if (CredUnPackAuthenticationBuffer(
                             1,  // == CRED_PACK_PROTECTED_CREDENTIALS
                             outCredBuffer,
                             outCredSize,
                             userName,
-                            ref sizeofBuffer,
+                            ref userNameSize,
                             domain,
-                            ref sizeofBuffer,
+                            ref domainSize,
                             password,
-                            ref sizeofBuffer))
+                            ref passwordSize))
                     {
                         String uName = userName.ToString();
                         String domainName = domain.ToString();
@@ -341,14 +347,15 @@ namespace RENRILIO.FENDABEX.Common
                             uName = uName.Substring(backSlashIndex + 1, uName.Length - backSlashIndex - 1);
                         }
 
-                        Int32 token;
+                        IntPtr token;
 
                         bool isLoggedIn = LogonUser(uName, domainName, password.ToString(), 3, 0, out token);
                         if (isLoggedIn)
                         {
                             uName = domainName + "\\" + uName;
-                            // status is overwritten on each node, so the result reports only the
-                            // last node; earlier failures are only logged.
+                            // status reports success only if every node was granted the right;
+                            // each failure is also logged.
+                            bool allGranted = true;
                             foreach (string nodename in nodes)
                             {
                                 // An exception on one node stops the loop, leaving later nodes
@@ -356,12 +363,14 @@ namespace RENRILIO.FENDABEX.Common
                                 new RENRILIO.FENDABEX.WMI.CIMv2.Cimv2DataProvider().ChangeServiceCredentials(nodename, svcname, uName, password.ToString());
 
                                 //Grant the user the service logon rights
-                                if (!(status = AddPrivileges(nodename, uName, "SeServiceLogonRight")))
+                                if (!AddPrivileges(nodename, uName, "SeServiceLogonRight"))
                                 {
+                                    allGranted = false;
                                     Logging.LogCreate().Error(string.Format("Failed to assign privilege to user {0} on node {1} ", uName, nodename));
                                 }
 
                             }
+                            status = allGranted;
                             CloseHandle(token);
                         }
                         else
@@ -430,6 +439,7 @@ namespace RENRILIO.FENDABEX.Common
                         lsaStr[0] = InitLsaString(privilege);
                         // Granting a right the account already has still reports success.
                         ret = LsaAddAccountRights(lsaHandle, SID, lsaStr, 1);
+                        Marshal.FreeHGlobal(SID);
                         if (ret == 0)
                         {
                             status = true;                    
@@ -487,11 +497,16 @@ namespace RENRILIO.FENDABEX.Common
             // needs to be created with an array of the size of # of names
             lts = (LSA_TRANSLATED_SID2)Marshal.PtrToStructure(tsids, typeof(LSA_TRANSLATED_SID2));
 
-            // The returned SID points into tsids, so it is freed here before the caller uses it in
-            // LsaAddAccountRights.
+            // The SID is copied out of tsids before it is freed; the caller releases the copy with
+            // Marshal.FreeHGlobal.
+            // A SID is 8 bytes and 4 more for each sub-authority; its second byte counts them.
+            byte[] sidBytes = new byte[8 + 4 * Marshal.ReadByte(lts.Sid, 1)];
+            Marshal.Copy(lts.Sid, sidBytes, 0, sidBytes.Length);
+            IntPtr sidCopy = Marshal.AllocHGlobal(sidBytes.Length);
+            Marshal.Copy(sidBytes, 0, sidCopy, sidBytes.Length);
             LsaFreeMemory(tsids);
             LsaFreeMemory(tdom);
-            return lts.Sid;
+            return sidCopy;
 
         }
 
