@@ -252,6 +252,24 @@ namespace WindowsStandIn
                 }
                 return new[] { Item("ClusterParameter", owner.Element, arguments[1].ToString(), "ClusterObject", arguments[0], "Value", arguments[2]) };
             });
+
+            Define("Set-ClusterParameter", "", call =>
+            {
+                foreach (PSObject input in call.Input)
+                {
+                    StandInItem parameter = call.Items(new object[] { input }, "ClusterParameter").FirstOrDefault();
+                    if (parameter != null && parameter.Element.Property(parameter.Name) == null)
+                    {
+                        call.Error("The resource '{0}' has no private property '{1}'.", parameter.Element.Attr("name"), parameter.Name);
+                    }
+                    else if (parameter != null)
+                    {
+                        SetProperty(parameter.Element, parameter.Name, Convert.ToString(input.Properties["Value"].Value));
+                    }
+                }
+                StandInState.Save();
+                return None;
+            });
         }
 
         #region Cluster, finding

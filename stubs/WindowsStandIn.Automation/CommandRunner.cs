@@ -187,12 +187,13 @@ namespace WindowsStandIn
         }
 
         /// <summary>
-        /// Runs a pipeline's commands, each given the output of the one before it.
+        /// Runs a pipeline's commands, each given the output of the one before it; the first is
+        /// given the input, when there is one.
         /// </summary>
-        internal static List<PSObject> Run(IEnumerable<Command> pipeline, List<object> errors)
+        internal static List<PSObject> Run(IEnumerable<Command> pipeline, List<object> errors, IEnumerable input)
         {
-            List<object> data = new List<object>();
-            bool piped = false;
+            List<object> data = input == null ? new List<object>() : input.Cast<object>().ToList();
+            bool piped = input != null;
             foreach (Command command in pipeline)
             {
                 if (command.IsScript)

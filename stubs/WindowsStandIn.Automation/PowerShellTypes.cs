@@ -244,6 +244,14 @@ namespace System.Management.Automation.Runspaces
         /// </summary>
         public Collection<PSObject> Invoke()
         {
+            return Invoke(null);
+        }
+
+        /// <summary>
+        /// The same, with the given objects piped into the first command.
+        /// </summary>
+        public Collection<PSObject> Invoke(IEnumerable input)
+        {
             if (runspace.State != "Opened")
             {
                 throw new InvalidOperationException(string.Format("Cannot perform operation because the runspace is not in the 'Opened' state. Current state of runspace is '{0}'.", runspace.State));
@@ -253,7 +261,7 @@ namespace System.Management.Automation.Runspaces
                 throw new InvalidOperationException("The pipeline has already been invoked. A pipeline can be invoked only once.");
             }
             invoked = true;
-            return new Collection<PSObject>(CommandRunner.Run(Commands, error.items));
+            return new Collection<PSObject>(CommandRunner.Run(Commands, error.items, input));
         }
 
         public void Dispose() { }

@@ -26,6 +26,7 @@ namespace RENRILIO.Tests.Library
             List<string> names;
             Assert.True(cluster.NewVMGroup("Backup VMs", "VMCollectionType", Host, out id));
             Assert.True(cluster.AddVMGroupMember("Backup VMs", string.Format("(Get-VM -ComputerName '{0}' -ID '{1}')", Host, VmId), Host));
+            Assert.False(cluster.AddVMGroupMember("Backup VMs", string.Format("(Get-VM -ComputerName '{0}' -ID '{1}')", Host, "00000000-0000-0000-0000-000000000001"), Host));
             XElement group = run.State.Descendants("vmGroup").Single();
             Assert.Equal(id, (string)group.Attribute("id"));
             Assert.Equal(VmId, (string)group.Element("member").Attribute("vm"));

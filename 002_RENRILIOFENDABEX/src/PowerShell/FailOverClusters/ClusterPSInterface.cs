@@ -169,7 +169,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
             RunspaceConfiguration rcConfig = RunspaceConfiguration.Create();
             Runspace _remoteRunSpace = RunspaceFactory.CreateRunspace(rcConfig);
             _remoteRunSpace.Open();
-
+            try
+            {
             Pipeline pipeLine = _remoteRunSpace.CreatePipeline();
             Command cmd = new Command("Get-VMHostCluster");
             CommandParameter param = new CommandParameter("Cluster", clusterName);
@@ -236,6 +237,11 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 }
             }
             return IsValid;
+            }
+            finally
+            {
+                _remoteRunSpace.Dispose();
+            }
         }
 
         public bool CreateClusterResource(string clusterName, string resourcename, string resourceType, string groupName)
@@ -343,8 +349,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                         groupID = result.Properties["InstanceId"].Value.ToString();
                     }
 
-                    // Errors reported by New-VMGroup are logged but do not change the returned
-                    // value. Only an exception makes it false.
+                    // Errors reported by New-VMGroup are logged and make the returned value false.
                     if (pipeline.Error.Count > 0)
                     {
                         var ErrMsg = pipeline.Error.ReadToEnd();
@@ -352,6 +357,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                         {
                             Logging.LogCreate().Error(string.Format("New-VMGroup failed with {0}.", ErrMsg[Count].ToString()));
                         }
+                        Result = false;
                     }
                 }
                 
@@ -361,6 +367,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Logging.LogCreate().Error(string.Format("Exception in New-VMGroup {0}.", e.Message));
                 Result = false;
             }
+            runspace.Dispose();
             System.Console.WriteLine("Exit New-VMGroup");
             return Result;
         }
@@ -382,9 +389,9 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 pipeline.Commands.AddScript(cmdLet.ToString());
                 System.Console.WriteLine(cmdLet.ToString());
 
-                // Non-terminating errors from Add-VMGroupMember are not inspected, so only
-                // exceptions make the result false.
+                // Non-terminating errors from Add-VMGroupMember make the result false too.
                 Collection<PSObject> output = pipeline.Invoke();
+                Result = CheckForErrors(pipeline);
             }
             catch (System.Exception pse)
             {
@@ -392,6 +399,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Result = false;
             }
 
+            pipeline.Dispose();
+            runspace.Dispose();
             System.Console.WriteLine("exit Add-VMGroupMember");
             return Result;
         }
@@ -436,6 +445,9 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Result = false;
             }
 
+            pipeline.Dispose();
+            removeGroupPipeline.Dispose();
+            runspace.Dispose();
             System.Console.WriteLine("exit Remove-VMGroupMember");
             return Result;
         }
@@ -501,6 +513,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Result = false;
             }
 
+            pipeline.Dispose();
+            runspace.Dispose();
             System.Console.WriteLine("exit Remove-VMGroup");
             return Result;
         }
@@ -530,8 +544,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                     Collection<PSObject> results;
                     results = pipeline.Invoke();
 
-                    // Get-VHD errors are only logged. The method still returns true unless an
-                    // exception is thrown.
+                    // Get-VHD errors are logged and make the method return false.
                     if (pipeline.Error.Count > 0)
                     {
                         var ErrMsg = pipeline.Error.ReadToEnd();
@@ -539,6 +552,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                         {
                             Logging.LogCreate().Error(string.Format("Get-VHD failed with {0}.", ErrMsg[Count].ToString()));
                         }
+                        Result = false;
                     }
 
                     foreach (PSObject result in results)
@@ -567,6 +581,7 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Result = false;
             }
 
+            runspace.Dispose();
             System.Console.WriteLine("Exit Get-VHD");
             return Result;
         }
@@ -603,7 +618,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 Logging.LogCreate().Error(string.Format("Exception in GetVMGroup {0}.", e.Message));
                 Result = false;
             }
-
+            pipeline.Dispose();
+            runspace.Dispose();
             return Result;
         }
 
@@ -703,8 +719,8 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
             Collection<PSObject> op1 = _remoteClusterIPPipeline.Invoke();
 
             // Builds a ClusterParameter object from the fetched resource, the property name
-            // "Address" and the new address. The object is created here but is not applied to the
-            // resource in this method.
+            // "Address" and the new address, and another for "SubnetMask", then applies both to
+            // the resource.
             Pipeline _remoteAddParamPipeline = remoteRunSpace.CreatePipeline();
             Command cmd2 = new Command("New-Object");
             CommandParameter param = new CommandParameter("type", "Microsoft.FailoverClusters.PowerShell.ClusterParameter");
@@ -718,6 +734,23 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
             cmd2.Parameters.Add(param2);
             _remoteAddParamPipeline.Commands.Add(cmd2);
             Collection<PSObject> op2 = _remoteAddParamPipeline.Invoke();
+
+            Pipeline _remoteSubnetParamPipeline = remoteRunSpace.CreatePipeline();
+            Command cmd3 = new Command("New-Object");
+            Collection<Object> _subnetArgs = new Collection<object>();
+            _subnetArgs.Add(op1);
+            _subnetArgs.Add("SubnetMask");
+            _subnetArgs.Add(subnet);
+            cmd3.Parameters.Add(new CommandParameter("type", "Microsoft.FailoverClusters.PowerShell.ClusterParameter"));
+            cmd3.Parameters.Add(new CommandParameter("ArgumentList", _subnetArgs));
+            _remoteSubnetParamPipeline.Commands.Add(cmd3);
+            Collection<PSObject> op3 = _remoteSubnetParamPipeline.Invoke();
+
+            List<PSObject> _clusterParams = new List<PSObject>(op2);
+            _clusterParams.AddRange(op3);
+            Pipeline _remoteSetParamPipeline = remoteRunSpace.CreatePipeline();
+            _remoteSetParamPipeline.Commands.Add(new Command("Set-ClusterParameter"));
+            _remoteSetParamPipeline.Invoke(_clusterParams);
 
         }
       
