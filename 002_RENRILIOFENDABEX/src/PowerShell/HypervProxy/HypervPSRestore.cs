@@ -375,7 +375,7 @@ namespace RENRILIO.FENDABEX.PowerShell.HypervProxy
                                     // success, because the goal is that the VM no longer exists.
                                     // This is matched against English message text, so a localized
                                     // message would not match and the result stays false.
-                                    if (detail.Contains("unable to find a virtual machine with name"))
+                                    if (detail.Contains("unable to find a virtual machine with"))
                                     {
                                         isSuccess = true;
                                         break;
