@@ -29,5 +29,13 @@ namespace RENRILIO.Tests.Library
             Assert.False(UserAuthentication.ValidateUser(new[] { "STANDIN-NODE2" }, "WinClusterSvc"));
             Assert.Equal(before, File.ReadAllText(run.StatePath));
         }
+
+        [Fact]
+        public void AServiceTheNodeLacksIsRefused()
+        {
+            Environment.SetEnvironmentVariable(Prompt, Account + ":Stand-in-Backup1");
+
+            Assert.False(UserAuthentication.ValidateUser("STANDIN-NODE2", "NoSuchService"));
+        }
     }
 }

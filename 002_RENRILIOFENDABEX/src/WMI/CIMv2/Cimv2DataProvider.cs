@@ -326,8 +326,7 @@ namespace RENRILIO.FENDABEX.WMI.CIMv2
             }
         }
         /// <summary>
-        /// Errors are logged and swallowed, and Change's return code is not read. The caller gets
-        /// no sign of failure.
+        /// Errors and a non-zero Change return code are logged and then thrown to the caller.
         /// </summary>
         public void ChangeServiceCredentials(String nodename, String svcname, String username, String password)
         {
@@ -354,12 +353,18 @@ namespace RENRILIO.FENDABEX.WMI.CIMv2
                 oInParams["StartPassword"] = password;
 
                 // Execute the method
-                service.InvokeMethod("Change", oInParams, null);
+                ManagementBaseObject oOutParams = service.InvokeMethod("Change", oInParams, null);
+                UInt32 retValue = (UInt32)oOutParams.Properties["ReturnValue"].Value;
+                if (retValue != 0)
+                {
+                    throw new Exception(string.Format("Failed to change credentials for windows service '{0}' on node '{1}' : error code '{2}'", svcname, nodename, retValue));
+                }
             }
             catch (Exception e)
             {
                 Logging.LogCreate()
                 .Error(String.Format("Failed to change credentials for  windows service {0}  on node {1} Message from Windows was : {2}", svcname, nodename, e.Message));
+                throw;
 
             }
         }
