@@ -326,16 +326,23 @@ namespace WinClusterSvc
             if(IsFilePresent(GarladexInstBinDir, hypervExeName) && IsFilePresent(GarladexInstVarDir, hypervCmdFile))
             {
                 string cmdFilePath = GarladexInstVarDir + hypervCmdFile;
-                string[] readText = File.ReadAllLines(cmdFilePath);
-                using (StreamWriter writeFile = new StreamWriter(cmdFilePath, true))
+                try
                 {
+                    string[] readText = File.ReadAllLines(cmdFilePath);
                     // This is a substring match, so any line containing "--proxy", including one
                     // where it is only part of a longer option, marks the client as a proxy.
                     if (DoesFlagExistInTextline(readText, "--proxy"))
                     {
                         plugInPlatform = VirtualClientTypes.ProxyPhysical;
                     }
-                    writeFile.Close();
+                    using (StreamWriter writeFile = new StreamWriter(cmdFilePath, true))
+                    {
+                        writeFile.Close();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Logging.LogCreate().Error(string.Format("Unable to read the file '{0}' due to the following error {1} ", cmdFilePath, ex.Message));
                 }
             }
         }
