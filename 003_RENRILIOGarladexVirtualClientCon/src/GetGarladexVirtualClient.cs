@@ -104,6 +104,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
             catch (Exception e)
             {
                 Logging.LogCreate().Error(string.Format(" Failed with following error : {0} ", e.Message));
+                WriteError(new ErrorRecord(e, "GetAvVirtualClient", ErrorCategory.NotSpecified, ClusterServiceName));
             }
             Logging.CloseLog();
         }
