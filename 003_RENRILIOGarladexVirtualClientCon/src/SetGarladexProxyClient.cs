@@ -56,10 +56,12 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                     if (proxyclient.ChangeServiceCredentials(NodeName))
                     {
                         // The new credentials only take effect after the service restarts; a
-                        // failed restart is logged but writes no PowerShell error record.
+                        // failed restart is logged and written as a PowerShell error record.
                         if (!proxyclient.RestartHelperService(ClusterConstants.winClusterSvcRestartTimeout))
                         {
-                            Logging.LogCreate().Error("Failed to restart the Torritix Garladex Plug-in Service for Windows. Please try to restart manually.");
+                            string msg = "Failed to restart the Torritix Garladex Plug-in Service for Windows. Please try to restart manually.";
+                            Logging.LogCreate().Error(msg);
+                            WriteError(new ErrorRecord(new InvalidOperationException("Service restart failed"), msg, ErrorCategory.InvalidResult, NodeName));
                             return;
                         }
 
