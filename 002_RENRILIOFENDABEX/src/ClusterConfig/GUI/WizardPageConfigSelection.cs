@@ -134,10 +134,10 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
 
                 if (smbFederatedNodesExist)
                 {
-                    bool rctClient = WizardData.DoesConfigFlagExist(ClusterConstants.federatedFlag, WizardData.CurrentPlugIn.GetClientSettings().GarladexClusterVarDir);
+                    bool traditionalClient = WizardData.DoesConfigFlagExist(ClusterConstants.federatedFlag, WizardData.CurrentPlugIn.GetClientSettings().GarladexClusterVarDir);
                     // When the federated flag is present, all RCT choices are closed. When it is
                     // absent, only Modify and Remove stay open, and Traditional is closed.
-                    if (rctClient)
+                    if (traditionalClient)
                     {
                         radioButtonRCT.Enabled = false;
                         groupBoxRCT.Enabled = false;
