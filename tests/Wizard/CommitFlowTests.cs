@@ -10,7 +10,7 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// Commit, progress and result, then Run again (JOBS J16, J17, J18): on its sample data the
+    /// Commit, progress and result, then Run again: on its sample data the
     /// wizard removes the sample's Exchange DAG client from the stand-in state
     /// (stubs/state/wizard-sample.xml), as README.md's start on that state does.
     /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// Each plug-in's Install (JOBS J5b), from the wizard's start on its sample data to the
+    /// Each plug-in's Install, from the wizard's start on its sample data to the
     /// summary: the plug-in picked and Next pressed as a user does, page after page.
     /// </summary>
     [Collection("Wizard")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// The checks that keep the user on a page (JOBS J8, J12, J13), as the code makes them outside its
+    /// The checks that keep the user on a page, as the code makes them outside its
     /// test mode: the wizard is walked on its sample data and the page is left checked.
     /// </summary>
     [Collection("Wizard")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// The branching rules of the page lists (JOBS J5b): leaving the PlugIns page with no plug-in
+    /// The branching rules of the page lists: leaving the PlugIns page with no plug-in
     /// keeps the intro list (each plug-in's hand-over is walked in InstallFlowTests), and leaving
     /// a branching page picks the provider's list for the option, the OS and the client type.
     /// </summary>

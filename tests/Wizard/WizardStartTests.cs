@@ -13,7 +13,7 @@ using Xunit;
 namespace RENRILIO.Tests.Wizard
 {
     /// <summary>
-    /// Start-up (JOBS J1): Program.Main with the cmd file's test switches opens the wizard on its
+    /// Start-up: Program.Main with the cmd file's test switches opens the wizard on its
     /// Welcome page, showing the cluster and nodes of the sample data, and logs the run under the
     /// wizard's own name.
     /// </summary>

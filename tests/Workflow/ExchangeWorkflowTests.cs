@@ -9,7 +9,7 @@ using Resources = RENRILIO.FENDABEX.ClusterConfig.GUI.Properties.Resources;
 namespace RENRILIO.Tests.Workflow
 {
     /// <summary>
-    /// WorkflowFederated (JOBS W6): the Exchange DAG client, with its own cluster group and IP
+    /// WorkflowFederated: the Exchange DAG client, with its own cluster group and IP
     /// address (IP-based), or on a proxy node (IP-less), and Add.
     /// </summary>
     [Collection(StandInRun.Collection)]

@@ -10,7 +10,7 @@ using Resources = RENRILIO.FENDABEX.ClusterConfig.GUI.Properties.Resources;
 namespace RENRILIO.Tests.Workflow
 {
     /// <summary>
-    /// WorkflowFailover (JOBS W1) on the sample's file server group STANDIN-FS.
+    /// WorkflowFailover on the sample's file server group STANDIN-FS.
     /// </summary>
     [Collection(StandInRun.Collection)]
     public class FailoverWorkflowTests

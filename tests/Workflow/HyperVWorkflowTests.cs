@@ -9,7 +9,7 @@ using Options = RENRILIO.FENDABEX.ClusterConfig.GUI.ClusterConfigWizard.ClusterC
 namespace RENRILIO.Tests.Workflow
 {
     /// <summary>
-    /// WorkflowHyperV (JOBS W5): the federated Hyper-V client on the proxy nodes (RCT), the
+    /// WorkflowHyperV: the federated Hyper-V client on the proxy nodes (RCT), the
     /// traditional federated one, and Add changing the proxy nodes.
     /// </summary>
     [Collection(StandInRun.Collection)]

@@ -6,7 +6,7 @@ using Options = RENRILIO.FENDABEX.ClusterConfig.GUI.ClusterConfigWizard.ClusterC
 namespace RENRILIO.Tests.Workflow
 {
     /// <summary>
-    /// WorkflowProxy (JOBS W4): this node as the Hyper-V backup proxy of the cluster.
+    /// WorkflowProxy: this node as the Hyper-V backup proxy of the cluster.
     /// </summary>
     [Collection(StandInRun.Collection)]
     public class ProxyWorkflowTests

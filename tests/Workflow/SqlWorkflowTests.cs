@@ -12,7 +12,7 @@ using Resources = RENRILIO.FENDABEX.ClusterConfig.GUI.Properties.Resources;
 namespace RENRILIO.Tests.Workflow
 {
     /// <summary>
-    /// WorkflowSql (JOBS W2) and WorkflowSharePoint (W3): the agent in a SQL Server group or an
+    /// WorkflowSql and WorkflowSharePoint: the agent in a SQL Server group or an
     /// availability group, under the group's listener.
     /// </summary>
     [Collection(StandInRun.Collection)]
