@@ -1710,8 +1710,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         }
      
         /// <summary>
-        /// Every node is tried even after one fails. The exception comes only after the loop, so
-        /// nodes that did stop still get their credentials changed.
+        /// Every node is tried even after one fails to stop. That exception comes only after the
+        /// loop, so nodes that did stop still get their credentials changed; a failed change
+        /// throws at once.
         /// </summary>
         protected bool ResetWinClusterSvc(string[] nodes)
         {
