@@ -498,8 +498,8 @@ namespace RENRILIO.FENDABEX.Common
             lts = (LSA_TRANSLATED_SID2)Marshal.PtrToStructure(tsids, typeof(LSA_TRANSLATED_SID2));
 
             // The SID is copied out of tsids before it is freed; the caller releases the copy with
-            // Marshal.FreeHGlobal.
-            // A SID is 8 bytes and 4 more for each sub-authority; its second byte counts them.
+            // Marshal.FreeHGlobal. A SID is 8 bytes and 4 more for each sub-authority, whose
+            // count is its second byte.
             byte[] sidBytes = new byte[8 + 4 * Marshal.ReadByte(lts.Sid, 1)];
             Marshal.Copy(lts.Sid, sidBytes, 0, sidBytes.Length);
             IntPtr sidCopy = Marshal.AllocHGlobal(sidBytes.Length);

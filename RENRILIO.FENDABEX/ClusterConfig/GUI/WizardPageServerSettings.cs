@@ -417,9 +417,9 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
         /// <summary>
         /// The checks measure only the text before the first dot, or the whole name when it has
         /// none, so the host label is limited, not the full name. For "srv01.example.com" the dot
-        /// is at index 5. A label longer than
-        /// Max_Server_FQDN_Length gets the error icon. One between Max_Server_Name_Length and that
-        /// limit gets the warning icon. Both of these return false.
+        /// is at index 5. A label longer than Max_Server_FQDN_Length gets the error icon. One
+        /// between Max_Server_Name_Length and that limit gets the warning icon. Both of these
+        /// return false.
         /// </summary>
         protected virtual bool ValidateServerName()
         {

@@ -257,16 +257,19 @@ namespace RENRILIO.FENDABEX.ClusterConfig.GUI
                 if (bResult) Program.Logger.Info(strStatus);
                 else Program.Logger.Error(strStatus);
             }
-            // Services are matched by a suffix of the configured service name, so a single service
-            // name can mark several entries whose names it ends with.
+            // Installed flags are set only on success. Services are matched by a suffix of the
+            // configured service name, so a single service name can mark several entries whose
+            // names it ends with.
             if (bResult)
-            foreach (ClusterGroupService service in WizardData.CurrentClusterData.ClusterGroupServices)
             {
-                ClusterGroupService clusterService = service;
-                if (ClientSettings.ServiceName.EndsWith(clusterService.Name))
+                foreach (ClusterGroupService service in WizardData.CurrentClusterData.ClusterGroupServices)
                 {
-                    Program.Logger.Debug(string.Format("Service '{0}' successfully installed.", clusterService.Name));
-                    clusterService.IsInstalled = true;
+                    ClusterGroupService clusterService = service;
+                    if (ClientSettings.ServiceName.EndsWith(clusterService.Name))
+                    {
+                        Program.Logger.Debug(string.Format("Service '{0}' successfully installed.", clusterService.Name));
+                        clusterService.IsInstalled = true;
+                    }
                 }
             }
             return bResult;
