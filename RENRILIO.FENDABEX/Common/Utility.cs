@@ -152,16 +152,14 @@ namespace RENRILIO.FENDABEX.Common
             string dotnetpath = "";
             // The Client profile key is checked first, then the Full key. The value returned is
             // the InstallPath of the first one whose Install value is 1; otherwise an empty string
-            // is returned.
-            int ret = (int)GetLocalMachineRegValue(DotNetClientKey, Install);
+            // is returned. A missing key or Install value counts as not installed.
+            int ret = (int)(GetLocalMachineRegValue(DotNetClientKey, Install) ?? 0);
             if (ret == (int)util.INSTALLED)
             {
                 dotnetpath = (string)GetLocalMachineRegValue(DotNetClientKey, InstallPath);
                 return dotnetpath;
             }
-            // When a key or its Install value is missing, the null result fails the cast to int.
-            // RunRegAsm and RunInstallUtil catch this and log it as a failure.
-            int returnvalue = (int)GetLocalMachineRegValue(DotNetFullKey, Install);
+            int returnvalue = (int)(GetLocalMachineRegValue(DotNetFullKey, Install) ?? 0);
             if (returnvalue == (int)util.INSTALLED)
             {
                 dotnetpath = (string)GetLocalMachineRegValue(DotNetFullKey, InstallPath);
@@ -233,10 +231,9 @@ namespace RENRILIO.FENDABEX.Common
                     foreach (string temp in readText)
                     {
                         s = temp;
-                        // This is a case-insensitive substring match, so every line that contains
-                        // the flag anywhere is dropped, not only exact matches. Blank lines are
-                        // dropped as well.
-                        bool exists = s.ToLower().Contains(cmdFlag.ToLower());
+                        // A line is dropped when its name, the part before any "=", is the flag,
+                        // whatever the case. Blank lines are dropped as well.
+                        bool exists = s.Split('=')[0].Trim().ToLower() == cmdFlag.TrimEnd('=').ToLower();
                         if (!exists)
                         {
                             if (!string.IsNullOrWhiteSpace(s))

@@ -21,7 +21,7 @@ namespace RENRILIO.Tests.Library
         private string CmdPath { get { return Path.Combine(varDir, "avhypervvss.cmd"); } }
 
         [Fact]
-        public void AddedFlagsAreWrittenOnceAndRemovedByLooseMatch()
+        public void AddedFlagsAreWrittenOnceAndRemovedByName()
         {
             StringBuilder errors = new StringBuilder();
             Assert.True(Utility.AddFlagToCmdFile("--proxy", "avhypervvss.cmd", varDir, errors));
@@ -31,11 +31,13 @@ namespace RENRILIO.Tests.Library
             Assert.Equal(new[] { "--proxy", "--federated-type=CSV", "", "", "--multi-proxy=node1,node2" }, File.ReadAllLines(CmdPath));
             Assert.True(Utility.DoesFlagExistInCmdFile(CmdPath, "--multi-proxy="));
 
-            // The match is a case-insensitive substring of the line, blank lines go too, and an
-            // emptied file is deleted.
+            // The match is the line's name before any "=", in any case; blank lines go too, a
+            // flag whose name only starts with the one removed stays, and an emptied file is
+            // deleted.
             Assert.True(Utility.RemoveFlagFromCmdFile("--MULTI-PROXY", "avhypervvss.cmd", varDir));
-            Assert.True(Utility.RemoveFlagFromCmdFile("--federated-type", "avhypervvss.cmd", varDir));
-            Assert.Equal(new[] { "--proxy" }, File.ReadAllLines(CmdPath));
+            Assert.True(Utility.RemoveFlagFromCmdFile("--federated", "avhypervvss.cmd", varDir));
+            Assert.Equal(new[] { "--proxy", "--federated-type=CSV" }, File.ReadAllLines(CmdPath));
+            Assert.True(Utility.RemoveFlagFromCmdFile("--federated-type=", "avhypervvss.cmd", varDir));
             Assert.True(Utility.RemoveFlagFromCmdFile("--proxy", "avhypervvss.cmd", varDir));
             Assert.False(File.Exists(CmdPath));
             Assert.False(Utility.RemoveFlagFromCmdFile("--proxy", "avhypervvss.cmd", varDir));
