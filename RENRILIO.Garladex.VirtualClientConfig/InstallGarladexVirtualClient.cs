@@ -258,7 +258,7 @@ namespace RENRILIO.Garladex.VirtualClientConfig
 
         /// <summary>
         /// For hypervvss the folder must pass the SMB federated var check; for other plugins it
-        /// only needs to exist or be creatable. An empty path returns true while logging an error.
+        /// only needs to exist or be creatable. An empty path returns false and logs an error.
         /// </summary>
         private bool validateVarDir(string vardir, string PluginName)
         {
@@ -304,12 +304,13 @@ namespace RENRILIO.Garladex.VirtualClientConfig
                 else
                 {
                     Logging.LogCreate().Error("Invalid var directory name specified");
+                    returnval = false;
                 }
             }
             catch (Exception e)
             {
-                // An exception leaves returnval as it was, which may still be true.
                 Logging.LogCreate().Error("Unable to validate Var dir due to the following error : " + e.Message);
+                returnval = false;
             }
             return returnval;
         }

@@ -39,12 +39,13 @@ namespace RENRILIO.Tests.Module
                 @"[IO.Directory]::CreateDirectory('\\STANDIN-NODE2\C$\Old\var'); [IO.File]::WriteAllText('\\STANDIN-NODE2\C$\Old\var\cid.bin', 'STANDIN-AVS'); " +
                 "New-AvVirtualClient 127.0.0.50 255.0.0.0 local hypervvss" + tail + "; " +
                 @"New-AvVirtualClient 127.0.0.50 255.0.0.0 '\\STANDIN-NODE2\C$\Old\var' hypervvss" + tail + "; " +
+                "[IO.File]::WriteAllText('plain', 'x'); New-AvVirtualClient 127.0.0.50 255.0.0.0 plain/var avexvss" + tail + "; " +
                 "New-AvVirtualClient 127.0.0.50 255.0.0.0 var nosuch" + tail + "; " +
                 "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss -GarladexServerIpAddress 127.0.0.20 -ClientNetworkName STANDIN-VCLIENT1; " +
                 "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss -GarladexServerIpAddress 127.0.0.20 -ClientNetworkName localhost; " +
                 "New-AvVirtualClient 127.0.0.50 255.0.0.0 var avexvss 'Cluster Network 9'" + tail);
 
-            Assert.Equal(2, Count(output, "error: Invalid var directory path. Please check the path is in SMB share and 'cid.bin' does not already exist.,"));
+            Assert.Equal(3, Count(output, "error: Invalid var directory path. Please check the path is in SMB share and 'cid.bin' does not already exist.,"));
             Assert.Contains("error: Invalid Plugin,", output);
             Assert.Equal(2, Count(output, "error: Invalid Client Network Name,"));
             Assert.Contains("Available Cluster Networks:  Cluster Network 1 Cluster Network 2", output);
