@@ -1135,11 +1135,9 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                             {
                                 net.Ipv4PrefixLengths.AddRange(netPrefixLengths);
                             }
-                            // Passing null to the List constructor throws, so a missing
-                            // IPv4Addresses property ends the whole query through the catch below.
                             net.Ipv4Addresses =
                                 new List<string>((null == mgmtObj["IPv4Addresses"])
-                                                     ? null
+                                                     ? new string[0]
                                                      : (string[])mgmtObj["IPv4Addresses"]);
 
                             //for Ipv6PrefixLengths
@@ -1152,7 +1150,7 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                             }
                             net.Ipv6Addresses =
                                 new List<string>((null == mgmtObj["IPv6Addresses"])
-                                                     ? null
+                                                     ? new string[0]
                                                      : (string[])mgmtObj["IPv6Addresses"]);
                         }
                         else
@@ -1961,11 +1959,9 @@ namespace RENRILIO.FENDABEX.WMI.MSCluster
                         }
 
 
-                        // This Contains test also matches MSCluster_ResourceGroup and
-                        // MSCluster_ResourceType paths. Those reach the Type read, which can cast
-                        // null and then throw on Equals, ending the whole query in the outer
-                        // catch.
-                        if (associatorPath.Contains(@"MSCluster_Resource"))
+                        // The class name ends in "." so that MSCluster_ResourceGroup and
+                        // MSCluster_ResourceType paths, which have no Type, go to the else branch.
+                        if (associatorPath.Contains(@"MSCluster_Resource."))
                         {
                             string resourceType = (string)associator["Type"];
                             Logging.LogCreate().Debug(String.Format("Detected MSCluster_Resource: {0} type: {1}", resourceName, resourceType));

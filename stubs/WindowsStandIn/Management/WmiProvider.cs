@@ -318,6 +318,7 @@ namespace WindowsStandIn
             }
             Func<string, ManagementObject> nodeNamed = name => name != null && nodes.ContainsKey(name) ? nodes[name] : null;
 
+            // A network without IPv6 addresses has no IPv6Addresses value (null), as on Windows.
             foreach (XElement network in cluster.Elements("network"))
             {
                 string[] v4 = network.List("ipv4"), v6 = network.List("ipv6");
@@ -326,7 +327,7 @@ namespace WindowsStandIn
                     "Address", Part(first, 0), "AddressMask", Mask(Part(first, 1)), "State", (uint)Array.IndexOf(NetworkStates, network.Attr("state")),
                     "Role", (uint)Array.IndexOf(NetworkRoles, network.Attr("role")),
                     "IPv4Addresses", v4.Select(a => Part(a, 0)).ToArray(), "Ipv4PrefixLengths", v4.Select(a => Part(a, 1)).ToArray(),
-                    "IPv6Addresses", v6.Select(a => Part(a, 0)).ToArray(), "Ipv6PrefixLengths", v6.Select(a => Part(a, 1)).ToArray());
+                    "IPv6Addresses", v6.Length == 0 ? null : v6.Select(a => Part(a, 0)).ToArray(), "Ipv6PrefixLengths", v6.Select(a => Part(a, 1)).ToArray());
             }
             foreach (XElement nic in cluster.Elements("interface"))
             {
