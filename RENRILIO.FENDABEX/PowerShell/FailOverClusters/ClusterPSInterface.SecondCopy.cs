@@ -627,7 +627,22 @@ namespace RENRILIO.FENDABEX.PowerShell.FailOverClusters
                 newObjCommand.Parameters.Add(typecp);
                 newObjCommand.Parameters.Add(argList);
                 rtnParamPipeline.Commands.Add(newObjCommand);
-                rtnParamPipeline.Invoke();
+                List<PSObject> clusterParams = new List<PSObject>(rtnParamPipeline.Invoke());
+
+                //And one for the subnet mask, then apply both to the resource
+                Pipeline subnetParamPipeline = remoteRunSpace.CreatePipeline();
+                Command subnetObjCommand = new Command("New-Object");
+                Collection<object> subnetParamList = new Collection<object>();
+                subnetParamList.Add(cmdResults);
+                subnetParamList.Add("SubnetMask");
+                subnetParamList.Add(subnet);
+                subnetObjCommand.Parameters.Add(new CommandParameter("type", "Microsoft.FailoverClusters.PowerShell.ClusterParameter"));
+                subnetObjCommand.Parameters.Add(new CommandParameter("ArgumentList", subnetParamList));
+                subnetParamPipeline.Commands.Add(subnetObjCommand);
+                clusterParams.AddRange(subnetParamPipeline.Invoke());
+                Pipeline setParamPipeline = remoteRunSpace.CreatePipeline();
+                setParamPipeline.Commands.Add(new Command("Set-ClusterParameter"));
+                setParamPipeline.Invoke(clusterParams);
             }
         }
 
